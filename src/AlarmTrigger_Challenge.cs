@@ -1,0 +1,17 @@
+using UnityEngine;
+
+public class AlarmTrigger_Challenge : MonoBehaviour
+{
+    private int brickNumber;
+    /// <summary>
+    /// Each brick entering the zone restarts the alarm; the count is kept but never read here.
+    /// </summary>
+    private void OnTriggerEnter2D(Collider2D coll)
+    {
+        if (coll.tag == "Brick")
+        {
+            Alarm.Instance.StartAlarm();
+            brickNumber++;
+        }
+    }
+}

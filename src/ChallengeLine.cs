@@ -1,0 +1,14 @@
+using UnityEngine;
+
+public class ChallengeLine : MonoBehaviour
+{
+    void Start()
+    {
+        
+    }
+
+    void Update()
+    {
+        
+    }
+}

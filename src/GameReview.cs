@@ -1,0 +1,8 @@
+using UnityEngine;
+public class GameReview
+{
+    public static void GoodGameGuide()
+    {
+    }
+
+}
