@@ -75,7 +75,7 @@ public class BattleRank : MonoBehaviour
 		// A player with no saved score counts as 200, matching the floor GenerateIoFort uses.
 		int num2 = PlayerPrefs.GetInt("PlayerIntegral", 200);
 		myIntegral.text = num2.ToString();
-		myName.text = PlayerPrefs.GetString("PlayerName", "Captain_" + Battle.GetRandomString(Random.Range(5, 10), lower: true, upper: true, number: true, special: false, ""));
+		myName.text = PlayerPrefs.GetString("PlayerName", "Captain_" + Battle.GetRandomString(Random.Range(5, 10), true, true, true, false, ""));
 		// Sorts ascending and moves ioNames along with each score so names stay paired with
 		// scores.
 		QuickSort(ioIntegrals, 0, ioIntegrals.Length - 1);

@@ -170,7 +170,7 @@ public class Eventt : MonoBehaviour
     private void PopUFOGuide()
     {
         ShootShop3D.Instance.OnShopBackBtn();
-        Menu.Instance.CloseMenu();
+        Menu3D.Instance.CloseMenu();
 
         GuideManager.Instance.UFOGuide();
         // Pauses play; the tap handler resumes it.

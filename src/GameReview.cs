@@ -3,6 +3,7 @@ public class GameReview
 {
     public static void GoodGameGuide()
     {
+        NativeReviewRequest.RequestReview();
     }
 
 }

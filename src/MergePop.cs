@@ -67,7 +67,7 @@ public class MergePop : MonoBehaviour
         {
             Gauntlet.Instance.ShowBtn();
             ShootShop3D.Instance.OnShopBackBtn();
-            Menu.Instance.CloseMenu();
+            Menu3D.Instance.CloseMenu();
             GuideManager.Instance.BattleGuide();
             Time.timeScale = 0;
         }
@@ -75,7 +75,7 @@ public class MergePop : MonoBehaviour
         {
             PSManager.Instance.challengeBtn.SetActive(true);
             ShootShop3D.Instance.OnShopBackBtn();
-            Menu.Instance.CloseMenu();
+            Menu3D.Instance.CloseMenu();
             GuideManager.Instance.ChallengeGuide();
             Time.timeScale = 0;
         }
@@ -83,7 +83,7 @@ public class MergePop : MonoBehaviour
         {
             GuideManager.Instance.turntableGuiding = true;
             ShootShop3D.Instance.OnShopBackBtn();
-            Menu.Instance.CloseMenu();
+            Menu3D.Instance.CloseMenu();
             GuideManager.Instance.MenuGuide();
             Time.timeScale = 0;
             TurnTable.Instance.freeBtn.SetActive(true);
@@ -225,5 +225,6 @@ public class MergePop : MonoBehaviour
 
     void CheckButton()
     {
+        adBtn.interactable = TTADManager.Instance.couldShow || AdMobManager.Instance.rewardBasedVideo.IsLoaded();
     }
 }

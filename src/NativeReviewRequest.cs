@@ -1,9 +1,10 @@
 public class NativeReviewRequest
 {
     /// <summary>
-    /// Has no body, so calling it never shows a review prompt.
+    /// Asks the store for its review prompt.
     /// </summary>
     public static void RequestReview()
     {
+        UnityEngine.iOS.Device.RequestStoreReview();
     }
 }

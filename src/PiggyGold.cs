@@ -117,7 +117,7 @@ public class PiggyGold : MonoBehaviour
             Time.timeScale = 0f;
 
             ShootShop3D.Instance.OnShopBackBtn();
-            Menu.Instance.CloseMenu();
+            Menu3D.Instance.CloseMenu();
 
             GuideManager.Instance.bankGuiding = true;
             GuideManager.Instance.MenuGuide();
@@ -256,6 +256,7 @@ public class PiggyGold : MonoBehaviour
 
     private void CheckClaimBtn()
     {
-        
+        claimStar.text = starPrice.ToString();
+        claimBtn.interactable = goldSlider.value > 0;
     }
 }

@@ -174,7 +174,7 @@ public class Plantform3D : MonoBehaviour
         if (PlayerPrefs.GetInt("AutoGuide", 0) == 0 && maxFortLv >= 8)
         {
             ShootShop3D.Instance.OnShopBackBtn();
-            Menu.Instance.CloseMenu();
+            Menu3D.Instance.CloseMenu();
             GuideManager.Instance.AutoGuide();
             Time.timeScale = 0;
         }

@@ -114,11 +114,15 @@ public class Progress : MonoBehaviour
     }
     public void DowngradeTip()
     {
-
+        // 打开升降级弹窗，提示放在降级按钮上
+        suggestPop.SetActive(true);
+        guidePos = downButton.transform.position;
+        downgradeTip.transform.position = guidePos;
+        downgradeTip.SetActive(true);
     }
     public void HideDowngradeTip()
     {
-
+        downgradeTip.SetActive(false);
     }
     public void OnSureBtn()
     {
@@ -292,7 +296,7 @@ public class Progress : MonoBehaviour
                 GuideManager.Instance.rankupGuiding = true;
                 GuideManager.Instance.HomeGuide();
                 ShootShop3D.Instance.OnShopBackBtn();
-                Menu.Instance.CloseMenu();
+                Menu3D.Instance.CloseMenu();
                 Time.timeScale = 0;
             }
         }
@@ -464,7 +468,7 @@ public class Progress : MonoBehaviour
             if (PlayerPrefs.GetInt("AimGuide", 0) == 0)
             {
                 ShootShop3D.Instance.OnShopBackBtn();
-                Menu.Instance.CloseMenu();
+                Menu3D.Instance.CloseMenu();
                 GuideManager.Instance.AimGuide();
                 Time.timeScale = 0;
             }
@@ -479,7 +483,7 @@ public class Progress : MonoBehaviour
             if (destroyNumber >= 3 && PlayerPrefs.GetInt("SpeedUpGuide", 0) == 0)
             {
                 ShootShop3D.Instance.OnShopBackBtn();
-                Menu.Instance.CloseMenu();
+                Menu3D.Instance.CloseMenu();
                 GuideManager.Instance.SpeedUpGuide();
                 Time.timeScale = 0;
             }

@@ -11,7 +11,7 @@ using UnityEngine.UI;
 /// </summary>
 public class ShootShop : MonoBehaviour
 {
-    FortGenerate fortGenerate;
+    FortGenerate3D fortGenerate;
     GameObject targetFort;
     GameObject[] healthText;
     Vector3 goldInitPos, starInitScale;
@@ -54,9 +54,9 @@ public class ShootShop : MonoBehaviour
     // Start is called before the first frame update
     void Start()
     {
-        fortGenerate = GameObject.Find("FortGenerate").GetComponent<FortGenerate>();
+        fortGenerate = GameObject.Find("FortGenerate").GetComponent<FortGenerate3D>();
         healthText = GameObject.FindGameObjectsWithTag("healthText");
-        targetFort =Plantform.Instance.forts[0].gameObject;
+        targetFort =FortManager3D.Instance.forts[0].gameObject;
 
         UpdateBuyBtn();
     }
@@ -86,7 +86,7 @@ public class ShootShop : MonoBehaviour
 
 
 
-        if (!Plantform.Instance.CheckFullFort())
+        if (!Plantform3D.Instance.CheckFullFort())
         {
             int curFortLV = PlayerPrefs.GetInt("maxFortLv", 1);
             int index = 0;
@@ -134,7 +134,7 @@ public class ShootShop : MonoBehaviour
             else
             {
                 GenerateFortNormal();
-                Plantform.Instance.SaveFort();
+                Plantform3D.Instance.SaveFort();
                 if (index + 1 < curFortLV - 5 && index + 1 > curFortLV - 10 && index + 1 > 0)
                 {
                     PlayerPrefs.SetInt("FortLevelUp", flag + 1);
@@ -165,7 +165,7 @@ public class ShootShop : MonoBehaviour
     /// </summary>
     private void GenerateFortNormal()
     {
-        targetFort = Plantform.Instance.forts[tempIndex].gameObject;
+        targetFort = FortManager3D.Instance.forts[tempIndex].gameObject;
         fortGenerate.GenerateFort(targetFort);
         int buyTime = PlayerPrefs.GetInt("buyTimes" + tempIndex, 0);
         PlayerPrefs.SetInt("buyTimes" + tempIndex, buyTime + 1);
@@ -195,7 +195,7 @@ public class ShootShop : MonoBehaviour
     private void GenerateFort()
     {
         
-        targetFort = Plantform.Instance.forts[tempIndex+2].gameObject;
+        targetFort = FortManager3D.Instance.forts[tempIndex+2].gameObject;
         fortGenerate.GenerateFort(targetFort);
         int buyTime = PlayerPrefs.GetInt("buyTimes" + (tempIndex + 2), 0);
         PlayerPrefs.SetInt("buyTimes" + (tempIndex + 2), buyTime + 1);
@@ -225,7 +225,7 @@ public class ShootShop : MonoBehaviour
         
         if (menuGO == null)
         {
-            menuGO =  GameObject.FindObjectOfType<Menu>().gameObject;
+            menuGO =  GameObject.FindObjectOfType<Menu3D>().gameObject;
         }
         if (levelModeGo == null)
         {

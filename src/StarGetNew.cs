@@ -18,7 +18,7 @@ public class StarGetNew : MonoBehaviour
         starShop.transform.DOLocalMoveY(0, 0.3f).SetUpdate(true).OnComplete(() =>
         {
 
-            ShootShop. Instance.OnShopBackBtn ();
+            ShootShop3D. Instance.OnShopBackBtn ();
             Time.timeScale = 0;
         });
         int star = PlayerPrefs.GetInt("star", 0);

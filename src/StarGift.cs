@@ -207,6 +207,8 @@ public class StarGift : MonoBehaviour {
 
     void CheckButton()
     {
+        adBtn.interactable = true;
+        InitUI();
     }
    
 }

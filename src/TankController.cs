@@ -72,7 +72,7 @@ public class TankController : MonoBehaviour
     {
         while (true)
         {
-            if (!Targeting.Instance.targeting_self)
+            if (!BattleTargeting.Instance.targeting_self)
             {
                 // Stops once within 0.01 of the aim; while self-targeting is on the coroutine
                 // waits instead of ending.
@@ -97,7 +97,7 @@ public class TankController : MonoBehaviour
     {
         while (true)
         {
-            if (Targeting.Instance.targeting_self)
+            if (BattleTargeting.Instance.targeting_self)
             {
                 int plantformIndex = GetComponent<TankMerge3D>().plantformIndex;
 

@@ -18,7 +18,7 @@ public class TankController_Cha : MonoBehaviour
     {
         while (true)
         {
-            if (Targeting.Instance.targeting_self)
+            if (BattleTargeting.Instance.targeting_self)
             {
                 Vector3 mousePos = GetMousPos();
                 // Faces away from the cursor, matching shots fired along -forward.

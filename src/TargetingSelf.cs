@@ -24,9 +24,9 @@ public class TargetingSelf : MonoBehaviour, IPointerDownHandler, IPointerUpHandl
 
         Vector3 mousePos = GetMousPos();
 
-        if (Targeting.Instance)
+        if (BattleTargeting.Instance)
         {
-            Targeting.Instance.targeting_self = true;
+            BattleTargeting.Instance.targeting_self = true;
 
             if (GuideManager.Instance.aimGuiding)
             {
@@ -66,9 +66,9 @@ public class TargetingSelf : MonoBehaviour, IPointerDownHandler, IPointerUpHandl
             return;
         }
         
-        if (Targeting.Instance)
+        if (BattleTargeting.Instance)
         {
-            Targeting.Instance.targeting_self = false;
+            BattleTargeting.Instance.targeting_self = false;
         }
         if (Progress.Instance)
         {
@@ -91,9 +91,9 @@ public class TargetingSelf : MonoBehaviour, IPointerDownHandler, IPointerUpHandl
             return;
         }
 
-        if (Targeting.Instance)
+        if (BattleTargeting.Instance)
         {
-            Targeting.Instance.targeting_self = false;
+            BattleTargeting.Instance.targeting_self = false;
         }
         if (Progress.Instance)
         {
@@ -112,7 +112,7 @@ public class TargetingSelf : MonoBehaviour, IPointerDownHandler, IPointerUpHandl
     {
         while (true)
         {
-            if (Targeting.Instance && Targeting.Instance.targeting_self)
+            if (BattleTargeting.Instance && BattleTargeting.Instance.targeting_self)
             {
                 float mousePos = Input.mousePosition.y;
                 float aimDown = Camera.main.WorldToScreenPoint(down.position).y;

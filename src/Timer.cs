@@ -4,7 +4,6 @@ using UnityEngine;
 using DG.Tweening;
 using UnityEngine.UI;
 using UnityEngine.Events;
-using TMPro;
 
 /// <summary>
 /// Countdown for the speed-up that survives restarts: the remaining seconds are saved on pause or

@@ -427,7 +427,7 @@ public class TurnTable : MonoBehaviour {
 
     void CheckStarBtn()
     {
-
+        starBtn.interactable = starPrice < 20;
     }
 
     //拿出奖励
