@@ -255,7 +255,7 @@ public static class Commands
     {
         if (go.activeInHierarchy)
         {
-            go.SendMessage(name, SendMessageOptions.DontRequireReceiver);
+            go.SendMessage(name, null, SendMessageOptions.DontRequireReceiver);
         }
     }
 

@@ -190,7 +190,13 @@ public static partial class Scenes
         progress.suggestPop = UI("suggestPop", progress.transform, 0, -500, typeof(SuggestPop));
         progress.suggestPop.SetActive(false);
         FillBlanks(progress.suggestPop.GetComponent<SuggestPop>());
-        FillBlanks(progress);
+        // The bar and its full-bar button on the screen, the rank buttons and popups in the suggestion
+        progress.slider = Add<Slider>("slider", progress.transform);
+        progress.curLevel = Add<Text>("curLevel", progress.transform);
+        progress.nextLevel = Add<Text>("nextLevel", progress.transform);
+        progress.nextLeague = UI("nextLeague", progress.transform, 0, -60, typeof(Image), typeof(Button));
+        progress.nextLeague.SetActive(false);
+        FillBlanks(progress, progress.suggestPop.transform);
         PiggyGold piggy = Popup<PiggyGold>(canvas, "piggyPop", out _, "gold", "goldSlider");
         piggy.transform.localPosition = new Vector3(-300, 450, 0);
 
@@ -347,12 +353,18 @@ public static partial class Scenes
         WireBattle(canvas);
         WireRewards(canvas);
         WireMenus(canvas);
+        WireEvents(canvas);
     }
 
     /// <summary>
     /// Buy, fort shop, speed-up, auto-merge, star shop buttons (jobs 2, 4, 5, 6, 22).
     /// </summary>
     static partial void WireShops(Transform canvas);
+
+    /// <summary>
+    /// Tutorial, National Day, Halloween and cheat panel (jobs 20, 25, 26, 27).
+    /// </summary>
+    static partial void WireEvents(Transform canvas);
 
     /// <summary>
     /// League bar, suggestion, rank up and down (job 15).

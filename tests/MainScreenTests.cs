@@ -1,5 +1,3 @@
-using System;
-using System.IO;
 using UnityEngine;
 using Xunit;
 
@@ -10,23 +8,14 @@ public class MainScreenTests
     [Fact]
     public void SavedFortsEarnGoldAndFillTheLeagueBar()
     {
-        string prefs = Path.Combine(Path.GetTempPath(), "idle3d-" + Guid.NewGuid().ToString("N"), "PlayerPrefs.txt");
-        Directory.CreateDirectory(Path.GetDirectoryName(prefs));
-        EngineHost.PrefsPath = prefs;
-        EngineHost.Reset();
-        foreach (string guide in new[] { "MergeGuide", "DragGuide", "AimGuide", "SpeedUpGuide", "UFOGuide", "TrashGuide", "AutoGuide", "BankGuide", "RankGuide" })
+        TestKit.Boot(() =>
         {
-            PlayerPrefs.SetInt(guide, 1);
-        }
-        PlayerPrefs.SetInt("BuyGuide", 2);
-        PlayerPrefs.SetInt("maxFortLv", 3);
-        for (int i = 10; i < 15; i++)
-        {
-            PlayerPrefs.SetInt("plantform" + i, 3);
-        }
-        PlayerPrefs.Save();
-
-        Commands.Boot(prefs);
+            PlayerPrefs.SetInt("maxFortLv", 3);
+            for (int i = 10; i < 15; i++)
+            {
+                PlayerPrefs.SetInt("plantform" + i, 3);
+            }
+        });
         EngineHost.Run(1);
         for (int i = 10; i < 15; i++)
         {

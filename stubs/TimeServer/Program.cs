@@ -7,11 +7,15 @@ using System.Net.Sockets;
 using System.Text;
 using System.Threading.Tasks;
 
-public static class Program
+public static class TimeServer
 {
     public static void Main(string[] args)
     {
-        int port = args.Length > 0 ? int.Parse(args[0]) : 8777;
+        Serve(args.Length > 0 ? int.Parse(args[0]) : 8777);
+    }
+
+    public static void Serve(int port)
+    {
         var listener = new TcpListener(IPAddress.Loopback, port);
         listener.Start();
         while (true)

@@ -31,7 +31,8 @@ namespace UnityEngine
         }
 
         // A RectTransform among the types makes it the object's transform, as the engine does.
-        public GameObject(string name, params Type[] components) : this(name, FindTransformType(components), true)
+        public GameObject(string name, params Type[] components)
+            : this(name, Array.Find(components ?? Type.EmptyTypes, t => typeof(Transform).IsAssignableFrom(t)) ?? typeof(Transform), true)
         {
             if (components != null)
             {
@@ -47,18 +48,6 @@ namespace UnityEngine
             this.name = name;
             tr = (Transform)EngineHost.NewComponent(this, transformType);
             if (root) EngineHost.roots.Add(this);
-        }
-
-        private static Type FindTransformType(Type[] types)
-        {
-            if (types != null)
-            {
-                foreach (Type t in types)
-                {
-                    if (typeof(Transform).IsAssignableFrom(t)) return t;
-                }
-            }
-            return typeof(Transform);
         }
 
         public Transform transform => tr;
@@ -191,6 +180,8 @@ namespace UnityEngine
             return default(T);
         }
 
+        public void SendMessage(string methodName, SendMessageOptions options) => SendMessage(methodName, null, options);
+
         public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
         {
             if (!EngineHost.SendToObject(this, methodName, value) && options == SendMessageOptions.RequireReceiver)
@@ -274,6 +265,8 @@ namespace UnityEngine
         public T GetComponentInChildren<T>(bool includeInactive = false) => go.GetComponentInChildren<T>(includeInactive);
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => go.GetComponentsInChildren<T>(includeInactive);
         public T GetComponentInParent<T>() => go.GetComponentInParent<T>();
+
+        public void SendMessage(string methodName, SendMessageOptions options) => go.SendMessage(methodName, null, options);
         public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) => go.SendMessage(methodName, value, options);
     }
 

@@ -191,7 +191,7 @@ namespace UnityEngine
                 {
                     foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                     {
-                        if (f.IsNotSerialized || f.IsInitOnly || !Saved(f.FieldType)) continue;
+                        if (f.IsDefined(typeof(NonSerializedAttribute), false) || f.IsInitOnly || !Saved(f.FieldType)) continue;
                         if (f.IsPublic || f.IsDefined(typeof(SerializeField), true) || t.Assembly == engine) list.Add(f);
                     }
                 }
@@ -217,7 +217,7 @@ namespace UnityEngine
                 else
                 {
                     ok = t.IsValueType || t == typeof(string) || typeof(Object).IsAssignableFrom(t)
-                        || (t.IsClass && !t.IsAbstract && (t.Attributes & TypeAttributes.Serializable) != 0 && !t.Assembly.GetName().Name.StartsWith("System"));
+                        || (t.IsClass && !t.IsAbstract && t.IsDefined(typeof(SerializableAttribute), false) && !t.Assembly.GetName().Name.StartsWith("System"));
                 }
                 serializable[t] = ok;
                 return ok;

@@ -130,6 +130,7 @@ namespace UnityEngine
         private static HashSet<long> previous = new HashSet<long>();
         private static readonly Dictionary<long, Bucket> grid = new Dictionary<long, Bucket>();
         private static readonly List<Entry> large = new List<Entry>(), moving = new List<Entry>(), found = new List<Entry>();
+        private static readonly List<long> cellKeys = new List<long>();
         private static int stamp, stepStamp;
 
         private sealed class Bucket
@@ -215,40 +216,42 @@ namespace UnityEngine
         // Colliders without a body go in a grid of 4-unit cells (very large ones in a list of their own).
         private static void Insert(Entry e)
         {
-            Range(e.shape, out int x0, out int y0, out int z0, out int x1, out int y1, out int z1);
-            if ((long)(x1 - x0 + 1) * (y1 - y0 + 1) * (z1 - z0 + 1) > 512)
+            List<long> cells = Cells(e.shape);
+            if (cells == null)
             {
                 large.Add(e);
                 return;
             }
+            foreach (long key in cells)
+            {
+                if (!grid.TryGetValue(key, out Bucket b)) grid[key] = b = new Bucket();
+                if (b.stamp != stepStamp)
+                {
+                    b.stamp = stepStamp;
+                    b.items.Clear();
+                }
+                b.items.Add(e);
+            }
+        }
+
+        private static List<long> Cells(Shape s)
+        {
+            Vector3 lo = (s.center - s.extents) / 4f, hi = (s.center + s.extents) / 4f;
+            int x0 = (int)Math.Floor(lo.x - 0.01f), y0 = (int)Math.Floor(lo.y - 0.01f), z0 = (int)Math.Floor(lo.z - 0.01f);
+            int x1 = (int)Math.Floor(hi.x + 0.01f), y1 = (int)Math.Floor(hi.y + 0.01f), z1 = (int)Math.Floor(hi.z + 0.01f);
+            if ((long)(x1 - x0 + 1) * (y1 - y0 + 1) * (z1 - z0 + 1) > 512) return null;
+            cellKeys.Clear();
             for (int x = x0; x <= x1; x++)
             {
                 for (int y = y0; y <= y1; y++)
                 {
                     for (int z = z0; z <= z1; z++)
                     {
-                        long key = ((long)(x & 0x1FFFFF) << 42) | ((long)(y & 0x1FFFFF) << 21) | (long)(z & 0x1FFFFF);
-                        if (!grid.TryGetValue(key, out Bucket b)) grid[key] = b = new Bucket();
-                        if (b.stamp != stepStamp)
-                        {
-                            b.stamp = stepStamp;
-                            b.items.Clear();
-                        }
-                        b.items.Add(e);
+                        cellKeys.Add(((long)(x & 0x1FFFFF) << 42) | ((long)(y & 0x1FFFFF) << 21) | (long)(z & 0x1FFFFF));
                     }
                 }
             }
-        }
-
-        private static void Range(Shape s, out int x0, out int y0, out int z0, out int x1, out int y1, out int z1)
-        {
-            Vector3 lo = (s.center - s.extents) / 4f, hi = (s.center + s.extents) / 4f;
-            x0 = (int)Math.Floor(lo.x - 0.01f);
-            y0 = (int)Math.Floor(lo.y - 0.01f);
-            z0 = (int)Math.Floor(lo.z - 0.01f);
-            x1 = (int)Math.Floor(hi.x + 0.01f);
-            y1 = (int)Math.Floor(hi.y + 0.01f);
-            z1 = (int)Math.Floor(hi.z + 0.01f);
+            return cellKeys;
         }
 
         // The colliders that may touch the shape: those in its grid cells, the very large ones and every one on a body.
@@ -257,23 +260,15 @@ namespace UnityEngine
             stamp++;
             found.Clear();
             found.AddRange(large);
-            Range(s, out int x0, out int y0, out int z0, out int x1, out int y1, out int z1);
-            for (int x = x0; x <= x1; x++)
+            foreach (long key in Cells(s) ?? new List<long>(grid.Keys))
             {
-                for (int y = y0; y <= y1; y++)
+                if (!grid.TryGetValue(key, out Bucket b) || b.stamp != stepStamp) continue;
+                foreach (Entry e in b.items)
                 {
-                    for (int z = z0; z <= z1; z++)
+                    if (e.seen != stamp)
                     {
-                        long key = ((long)(x & 0x1FFFFF) << 42) | ((long)(y & 0x1FFFFF) << 21) | (long)(z & 0x1FFFFF);
-                        if (!grid.TryGetValue(key, out Bucket b) || b.stamp != stepStamp) continue;
-                        foreach (Entry e in b.items)
-                        {
-                            if (e.seen != stamp)
-                            {
-                                e.seen = stamp;
-                                found.Add(e);
-                            }
-                        }
+                        e.seen = stamp;
+                        found.Add(e);
                     }
                 }
             }
@@ -300,7 +295,7 @@ namespace UnityEngine
                 foreach (Entry e in own)
                 {
                     e.shape = e.col.Shape();
-                    foreach (Entry o in Nearby(e.shape).ToArray())
+                    foreach (Entry o in Nearby(e.shape))
                     {
                         if (ReferenceEquals(o.body, rb) || ignored[e.layer, o.layer]) continue;
                         float pen = Penetration(e.shape, o.shape, out Vector3 normal);

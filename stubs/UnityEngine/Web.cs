@@ -11,8 +11,6 @@ namespace UnityEngine
         private volatile bool finished;
         public string text = "";
         public string error;
-        public long code;
-        public bool networkError;
 
         public bool done => finished;
 
@@ -25,15 +23,13 @@ namespace UnityEngine
                 {
                     using (HttpResponseMessage r = await client.GetAsync(url))
                     {
-                        job.code = (long)r.StatusCode;
                         job.text = await r.Content.ReadAsStringAsync();
-                        if (!r.IsSuccessStatusCode) job.error = "HTTP/1.1 " + job.code + " " + r.ReasonPhrase;
+                        if (!r.IsSuccessStatusCode) job.error = "HTTP/1.1 " + (int)r.StatusCode + " " + r.ReasonPhrase;
                     }
                 }
                 catch (Exception e)
                 {
                     job.error = e.GetBaseException().Message;
-                    job.networkError = true;
                 }
                 job.finished = true;
             });
@@ -64,15 +60,6 @@ namespace UnityEngine.Networking
 {
     public class UnityWebRequest : IDisposable
     {
-        public enum Result
-        {
-            InProgress,
-            Success,
-            ConnectionError,
-            ProtocolError,
-            DataProcessingError
-        }
-
         internal HttpJob job;
 
         public UnityWebRequest(string url)
@@ -87,14 +74,6 @@ namespace UnityEngine.Networking
         public DownloadHandler downloadHandler { get; private set; }
         public bool isDone => job != null && job.done;
         public string error => isDone ? job.error : null;
-        public long responseCode => isDone ? job.code : 0;
-        public bool isNetworkError => isDone && job.networkError;
-        public bool isHttpError => isDone && !job.networkError && job.error != null;
-
-        public Result result
-        {
-            get { return !isDone ? Result.InProgress : job.error == null ? Result.Success : job.networkError ? Result.ConnectionError : Result.ProtocolError; }
-        }
 
         public UnityWebRequestAsyncOperation SendWebRequest()
         {
