@@ -6,7 +6,7 @@ public class AlarmTrigger_Challenge : MonoBehaviour
     /// <summary>
     /// Each brick entering the zone restarts the alarm; the count is kept but never read here.
     /// </summary>
-    private void OnTriggerEnter2D(Collider2D coll)
+    private void OnTriggerEnter(Collider coll)
     {
         if (coll.tag == "Brick")
         {

@@ -53,7 +53,8 @@ public class BattleFort : MonoBehaviour
 		gameObject.transform.localRotation = Quaternion.Euler(0f, 0f, 0f);
 		gameObject.GetComponent<TankController>().IOBattleAim();
 		Object.Destroy(gameObject.GetComponent<TankMerge3D>());
-		int[] group = GetGroup(other);
+		// From four times the lead level up, the parts fit under it only as four forts at the lead level.
+		int[] group = other < num * 4 ? GetGroup(other) : new int[] { num, num, num, num };
 		bool flag = false;
 		// Groups are redrawn until no level exceeds the lead tank's level.
 		while (!flag)

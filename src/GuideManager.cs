@@ -113,6 +113,7 @@ public class GuideManager : MonoBehaviour
     public void BuyGuide()
     {
         buyFinger.SetActive(true);
+        buyFinger.GetComponentInChildren<BuyFinger>().ReMove();
         guideMask.SetActive(true);
         guideInstance.SetTarget(rectBuy);
         // buying is set and cleared together with buyGuiding.
@@ -131,6 +132,7 @@ public class GuideManager : MonoBehaviour
         guideMask.SetActive(true);
         guideInstance.SetTarget(rectMerge);
         mergeFinger.SetActive(true);
+        mergeFinger.GetComponentInChildren<MergeFinger>().ReMove();
         mergeGuiding = true;
     }
     public void StopMergeGuide()

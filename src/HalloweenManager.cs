@@ -33,6 +33,7 @@ public class HalloweenManager : MonoBehaviour
         // 125 diamonds.
         halloweenItem = new int[] { 100, 200, 500, 1000, 2000, 3000 };
         starItem = new int[] { 25, 50, 125, 300, 600, 999 };
+        ShowHideHalloween();
     }
 
     public void ShowHideHalloween()

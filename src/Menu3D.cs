@@ -61,6 +61,13 @@ public class Menu3D : MonoBehaviour
             GuideManager.Instance.StopHomeGuide();
             GuideManager.Instance.RankGuide();
         }
+        // The menu step hands over to the step inside the menu it leads to.
+        if (GuideManager.Instance.menuGuiding)
+        {
+            GuideManager.Instance.StopMenuGuide();
+            if (GuideManager.Instance.turntableGuiding) GuideManager.Instance.TurntableGuide();
+            if (GuideManager.Instance.bankGuiding) GuideManager.Instance.BankGuide();
+        }
         menuShowing = true;
         // SetUpdate(true) runs the tween on unscaled time, so it still plays after timeScale is
         // set to 0 below.

@@ -121,7 +121,7 @@ public class PackageManager : MonoBehaviour
     {
         // saveNumber doubles as the "burst running" flag that GenerateByBig reads, so it must
         // reach 0 only when the loop ends.
-        saveNumber = 4;
+        saveNumber += 4;
         accuing = true;
         // When the board stays full, this loop keeps polling every 0.3s until slots free up.
         while (saveNumber > 0)
@@ -138,7 +138,7 @@ public class PackageManager : MonoBehaviour
 
     IEnumerator PackageEvent(int number)
     {
-        saveNumber = number;
+        saveNumber += number;
         accuing = true;
         while (saveNumber > 0)
         {

@@ -126,9 +126,7 @@ public class PiggyGold : MonoBehaviour
 
     private void InitLeagueMax()
     {
-        // Doubles the League array in place rather than on a copy, so League.leagueTarget itself
-        // becomes doubled. Calling this twice would quadruple it.
-        float[] levels = League.Instance.leagueTarget;
+        float[] levels = (float[])League.Instance.leagueTarget.Clone();
 
         leagueMax = levels;
         for(int i = 0; i < leagueMax.Length; i++)

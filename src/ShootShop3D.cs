@@ -47,6 +47,11 @@ public class ShootShop3D : MonoBehaviour
         plantform = Plantform3D.Instance;
         fortManager = FortManager3D.Instance;
         targetFort = FortManager3D.Instance.forts[0].gameObject;
+        // Back from the challenge the kept Timer does not start again: its speed-up goes on here.
+        if (Timer.Instance.moneyTimeInt > 0)
+        {
+            StartSpeedUp();
+        }
         UpdateBuyBtn();
         UpdateFort();
     }
@@ -116,6 +121,8 @@ public class ShootShop3D : MonoBehaviour
                         // GenerateFort gives the turret two indices higher.
                         FortLevelUp.Instance.AdBackQuick += GenerateFortNormal;
                         FortLevelUp.Instance.AdFinishQuick += GenerateFort;
+                        FortLevelUp.Instance.AdBackQuick += plantform.SaveFort;
+                        FortLevelUp.Instance.AdFinishQuick += plantform.SaveFort;
                         PlayerPrefs.SetInt("FortLevelUp", 0);
                         return;
                     }
@@ -223,8 +230,8 @@ public class ShootShop3D : MonoBehaviour
 
         var fort = fortGenerate.GenerateFort(targetFort);
         //生成炮台后
-        var buyTimes = PlayerPrefs.GetInt("buyTimes" + tempIndex+2, 0);
-        PlayerPrefs.SetInt("buyTimes" + tempIndex +2, buyTimes + 1);
+        var buyTimes = PlayerPrefs.GetInt("buyTimes" + (tempIndex + 2), 0);
+        PlayerPrefs.SetInt("buyTimes" + (tempIndex + 2), buyTimes + 1);
         float addition = ShopManager.Instance.downAddition[PlayerPrefs.GetInt("downLevel", 1) - 1];
         if (tempIndex + 2 == 0)
         {

@@ -635,7 +635,7 @@ public class ShopManager : MonoBehaviour {
         //检查金币按钮
         for(int i=0;i < goldFortBtn.Count;i++)
         {
-            if(gold >= fortCurPrice[i])
+            if(gold >= fortCurPrice[goldFortBtn[i].parent.GetComponent<FortPurchase>().FortLevel - 1])
             {
                 ShowBtn(goldFortBtn[i]);
             }else

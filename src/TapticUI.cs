@@ -14,7 +14,7 @@ public class TapticUI : MonoBehaviour
     public void OnButtonClick()
     {
         // An unsaved setting counts as on.
-        if (PlayerPrefs.GetInt("vibration", 1) == 1)
+        if (PlayerPrefs.GetInt("Taptic", 1) == 1)
         {
             MultiHaptic.HapticLight();
         }

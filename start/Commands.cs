@@ -88,36 +88,32 @@ public static class Commands
     /// <summary>
     /// The first object whose names from the root down match the path; inactive ones too.
     /// </summary>
-    public static GameObject Find(string path)
+    public static GameObject Find(string path, bool shown = false)
     {
         string[] names = path.Split('/');
         foreach (GameObject root in EngineHost.Roots())
         {
-            Transform found = Find(root.transform, names, 0);
+            Transform found = Find(root.transform, names, 0, shown);
             if (found != null)
             {
                 return found.gameObject;
             }
         }
-        throw new ArgumentException("no object " + path);
+        throw new ArgumentException((shown ? "nothing shown at " : "no object ") + path);
     }
 
     /// <summary>
-    /// An object the player can touch: active in the hierarchy.
+    /// An object the player can touch: active in the hierarchy (of copies with one name, the
+    /// first shown).
     /// </summary>
     static GameObject Shown(string path)
     {
-        GameObject go = Find(path);
-        if (!go.activeInHierarchy)
-        {
-            throw new ArgumentException(path + " is not shown");
-        }
-        return go;
+        return Find(path, true);
     }
 
-    static Transform Find(Transform t, string[] names, int i)
+    static Transform Find(Transform t, string[] names, int i, bool shown)
     {
-        if (t.name != names[i])
+        if (t.name != names[i] || (shown && !t.gameObject.activeSelf))
         {
             return null;
         }
@@ -127,7 +123,7 @@ public static class Commands
         }
         foreach (Transform child in t)
         {
-            Transform found = Find(child, names, i + 1);
+            Transform found = Find(child, names, i + 1, shown);
             if (found != null)
             {
                 return found;

@@ -32,6 +32,8 @@ public static partial class Scenes
 
         GameObject creator = Obj("InstanceCreator", null, typeof(InstanceCreator));
         creator.GetComponent<InstanceCreator>().instances = new[] { Asset("TTADManager"), Asset("AdMobManager"), Asset("AdjustManager"), Asset("AudioManager"), Asset("EasyObjectPool") };
+        // The Google Play build (no TT ads: every rewarded video through AdMob) when GOOGLE_PLAY=1
+        creator.GetComponent<InstanceCreator>().GooglePlay = Environment.GetEnvironmentVariable("GOOGLE_PLAY") == "1";
         Obj("TimerCreater", null, typeof(TimerCreater)).GetComponent<TimerCreater>().CloneTemp = Asset("Timer");
 
         // Balls pass through each other (the project's layer matrix).
@@ -240,9 +242,7 @@ public static partial class Scenes
         UI("unlock", halloween.halloweenEnter.transform, 0, 0);
         halloween.claimButtons = new Button[0];
         halloween.claimedButtons = new GameObject[0];
-        ChallengePop challengePop = Popup<ChallengePop>(canvas, "challenge", out _);
-        challengePop.transform.localPosition = new Vector3(300, 300, 0);
-        Popup<LevelMode>(canvas, "tip", out _);
+        ChallengeEntry(canvas, ps);
         Menu3D menu = Add<Menu3D>("Menu3D", canvas);
         menu.menu = UI("menu", menu.transform, 0, 0);
         menu.menu.transform.localScale = Vector3.zero;
@@ -598,6 +598,7 @@ public static partial class Scenes
         pop.backBtn = UI("backBtn", pop.transform, 0, -400, typeof(Image), typeof(Button));
         pop.backBtn.SetActive(false);
         FillBlanks(pop);
+        Wire(pop.adBtn, pop.OnAdBtn);
     }
 
     /// <summary>
@@ -618,7 +619,7 @@ public static partial class Scenes
         }
         if (holder.Find("FortRow") == null)
         {
-            GameObject row = UI("FortRow", holder, 0, 0, typeof(FortPurchase));
+            GameObject row = UI("FortRow", holder, 0, 0, typeof(FortPurchase), typeof(ListName));
             UI("sprite", row.transform, -250, 0, typeof(Image));
             foreach (string name in new[] { "name", "RATE", "ATK", "level" })
             {
@@ -628,13 +629,14 @@ public static partial class Scenes
             {
                 UI("Fill Area", Add<Slider>(name, row.transform).transform, 0, 0);
             }
-            Add<Text>("price", UI("button", row.transform, 250, 0, typeof(Image), typeof(Button)).transform);
-            UI("AdBtn", row.transform, 250, 0, typeof(Image), typeof(Button));
+            FortPurchase purchase = row.GetComponent<FortPurchase>();
+            Add<Text>("price", Btn("button", row.transform, 250, 0, purchase.OnPurchaseBtn).transform);
+            Btn("AdBtn", row.transform, 250, 0, purchase.OnFreeBtn);
             UI("lockBtn", row.transform, 250, 0, typeof(Image));
-            Add<Text>("price", UI("StarBtn", row.transform, 250, 0, typeof(Image), typeof(Button)).transform);
+            Add<Text>("price", Btn("StarBtn", row.transform, 250, 0, purchase.OnStarBtn).transform);
             UI("bg2", row.transform, 0, 0, typeof(Image));
 
-            GameObject vip = UI("VipRow", holder, 0, 0);
+            GameObject vip = UI("VipRow", holder, 0, 0, typeof(ListName));
             Add<Text>("name", UI("sprite", vip.transform, -250, 0, typeof(Image)).transform);
             foreach (string name in new[] { "English", "English_Atk", "Chinese", "Chinese_Atk" })
             {

@@ -40,13 +40,16 @@ public static class TestKit
 
     public static readonly string[] Guides = { "MergeGuide", "DragGuide", "AimGuide", "SpeedUpGuide", "UFOGuide", "TrashGuide", "AutoGuide", "BankGuide", "RankGuide" };
 
-    // A player past the tutorial (guides done) unless fresh; prefs are written before the scene loads.
+    // A player past the tutorial (guides done) unless fresh, on a day already counted; prefs are
+    // written before the scene loads.
     public static string Boot(Action prefs = null, bool fresh = false)
     {
         string path = Path.Combine(Path.GetTempPath(), "idle3d-" + Guid.NewGuid().ToString("N"), "PlayerPrefs.txt");
         Directory.CreateDirectory(Path.GetDirectoryName(path));
         EngineHost.PrefsPath = path;
         EngineHost.Reset();
+        // Today already counted (network time, reset at 4:00), so a running time server brings no new day.
+        PlayerPrefs.SetInt("DayOfYear", DateTime.UtcNow.AddHours(-4).DayOfYear);
         if (!fresh)
         {
             foreach (string guide in Guides)
