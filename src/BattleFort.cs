@@ -53,7 +53,7 @@ public class BattleFort : MonoBehaviour
 		gameObject.transform.localRotation = Quaternion.Euler(0f, 0f, 0f);
 		gameObject.GetComponent<TankController>().IOBattleAim();
 		Object.Destroy(gameObject.GetComponent<TankMerge3D>());
-		// From four times the lead level up, the parts fit under it only as four forts at the lead level.
+		// Redrawing ends only while other is below four times the lead level; from there the four are at the lead level.
 		int[] group = other < num * 4 ? GetGroup(other) : new int[] { num, num, num, num };
 		bool flag = false;
 		// Groups are redrawn until no level exceeds the lead tank's level.

@@ -11,7 +11,7 @@ using static SceneKit;
 /// </summary>
 public static partial class Scenes
 {
-    const float ArenaX = 50, BrickDrop = -13.5f;
+    const float ArenaX = 50;
 
     static partial void WireBattle(Transform canvas)
     {
@@ -36,7 +36,6 @@ public static partial class Scenes
         battle.battleUnlock = entry;
         battle.challengeUI = canvas.Find("ChallengePop").gameObject;
         battle.lineParent = Commands.Find("LineGold").GetComponent<LineGold>().lineParent;
-        battle.normalGOs = new[] { Commands.Find("ShootShop3D") };
 
         // The start: the versus screen, then both sides fire and the bricks drop.
         GameObject battleUI = canvas.Find("BattleUI").gameObject;
@@ -52,9 +51,8 @@ public static partial class Scenes
 
         // The arena
         GameObject fortGO = Commands.Find("BattleFort");
-        BattleFort forts = fortGO.GetComponent<BattleFort>();
         fortGO.transform.position = new Vector3(ArenaX, 0, 0);
-        foreach (Transform io in forts.ioPlantform)
+        foreach (Transform io in fortGO.GetComponent<BattleFort>().ioPlantform)
         {
             io.position = new Vector3(io.position.x, SlotY, -63);
         }
@@ -81,7 +79,7 @@ public static partial class Scenes
 
         // Bricks drop from 31 above the floor line (BattleBrick lands them 31 lower) and pass
         // through each other.
-        Commands.Find("BattleBrickGenerate").transform.position = new Vector3(ArenaX, SlotY + 31, BrickDrop);
+        Commands.Find("BattleBrickGenerate").transform.position = new Vector3(ArenaX, SlotY + 31, -13.5f);
         Asset("BattleBrick").layer = 8;
         Physics.IgnoreLayerCollision(8, 8);
 
@@ -128,11 +126,9 @@ public static partial class Scenes
 /// </summary>
 public class BattleStartClip : MonoBehaviour
 {
-    public const float Length = 2;
-
     void OnEnable()
     {
-        Invoke("End", Length);
+        Invoke("End", 2);
     }
 
     void End()

@@ -23,16 +23,7 @@ public static partial class Scenes
     {
         ChallengePrefabs();
 
-        GameObject cam = Obj("MainCamera", null, typeof(Camera));
-        cam.tag = "MainCamera";
-        cam.transform.position = new Vector3(0, 40, 62);
-        cam.transform.rotation = Quaternion.Euler(50, 180, 0);
-        GameAdaptation adaptation = cam.AddComponent<GameAdaptation>();
-        adaptation.pos755 = Obj("pos755", cam.transform).transform;
-        adaptation.pos1124 = Obj("pos1124", cam.transform).transform;
-        adaptation.uis = new Transform[0];
-        adaptation.shopUIs = new Transform[0];
-        Add<Light>("DirectionalLight", null).transform.rotation = Quaternion.Euler(50, -30, 0);
+        GameObject cam = MainCamera();
         Transform canvas = Canvas();
 
         // The field

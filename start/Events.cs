@@ -99,11 +99,15 @@ public static partial class Scenes
         guoQing.starNumber.transform.localPosition = new Vector3(0, 380, 0);
         guoQing.starNumber.gameObject.SetActive(false);
         Btn("closeBtn", guoQing.pop.transform, 0, -300, guoQing.ClosePop);
-        bricks.qingzhu = Wave("Qingzhu", 0);
-        bricks.kuaile = Wave("Kuaile", -4);
+        bricks.qingzhu = Wave("Qingzhu");
+        bricks.kuaile = Wave("Kuaile");
     }
 
-    static GameObject Wave(string name, float z)
+    /// <summary>
+    /// A column straight ahead: the forts re-aim at the nearest brick as each one breaks (the
+    /// broken one still among them that frame), so the next one stays in their line of fire.
+    /// </summary>
+    static GameObject Wave(string name)
     {
         Transform holder = Prefabs();
         if (holder.Find(name) != null)
@@ -115,7 +119,7 @@ public static partial class Scenes
         {
             GameObject brick = Obj("brick" + i, wave.transform, typeof(BoxCollider), typeof(Rigidbody), typeof(MeshRenderer), typeof(BrickGuoQing));
             brick.tag = "Brick";
-            brick.transform.localPosition = new Vector3(-13.125f + 3.75f * i, SlotY, z);
+            brick.transform.localPosition = new Vector3(0, SlotY, -3.75f * i);
             brick.transform.localScale = Vector3.one * 3.2f;
             brick.GetComponent<Rigidbody>().isKinematic = true;
             brick.GetComponent<Rigidbody>().useGravity = false;

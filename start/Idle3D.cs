@@ -40,17 +40,7 @@ public static partial class Scenes
         Physics.IgnoreLayerCollision(9, 9);
 
         // Camera and light
-        GameObject cam = Obj("MainCamera", null, typeof(Camera));
-        cam.tag = "MainCamera";
-        cam.transform.position = new Vector3(0, 40, 62);
-        cam.transform.rotation = Quaternion.Euler(50, 180, 0);
-        GameAdaptation adaptation = cam.AddComponent<GameAdaptation>();
-        adaptation.pos755 = Obj("pos755", cam.transform).transform;
-        adaptation.pos1124 = Obj("pos1124", cam.transform).transform;
-        adaptation.uis = new Transform[0];
-        adaptation.shopUIs = new Transform[0];
-        Light light = Add<Light>("DirectionalLight", null);
-        light.transform.rotation = Quaternion.Euler(50, -30, 0);
+        GameObject cam = MainCamera();
 
         Transform canvas = Canvas();
 
@@ -250,7 +240,7 @@ public static partial class Scenes
         Add<Text>("Text", UI("curPowerC", menu.chinese.transform, 0, 200).transform);
         menu.english = UI("english", menu.menu.transform, 0, 0);
         Add<Text>("Text", UI("curPowerE", menu.english.transform, 0, 200).transform);
-        menu.sceneLight = light;
+        menu.sceneLight = GameObject.Find("DirectionalLight").GetComponent<Light>();
         FillBlanks(menu, menu.menu.transform);
         gold.menuGold.transform.SetParent(menu.menu.transform, false);
         StarShop starShop = Add<StarShop>("StarShop", canvas);
@@ -386,6 +376,22 @@ public static partial class Scenes
     /// Menu, settings, tutorial, events, cheat panel (jobs 17-21, 25-27).
     /// </summary>
     static partial void WireMenus(Transform canvas);
+
+    // The camera looking down the field from behind the slots, and the light.
+    static GameObject MainCamera()
+    {
+        GameObject cam = Obj("MainCamera", null, typeof(Camera));
+        cam.tag = "MainCamera";
+        cam.transform.position = new Vector3(0, 40, 62);
+        cam.transform.rotation = Quaternion.Euler(50, 180, 0);
+        GameAdaptation adaptation = cam.AddComponent<GameAdaptation>();
+        adaptation.pos755 = Obj("pos755", cam.transform).transform;
+        adaptation.pos1124 = Obj("pos1124", cam.transform).transform;
+        adaptation.uis = new Transform[0];
+        adaptation.shopUIs = new Transform[0];
+        Add<Light>("DirectionalLight", null).transform.rotation = Quaternion.Euler(50, -30, 0);
+        return cam;
+    }
 
     static Transform Canvas()
     {

@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using System.Threading;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 public class BattleTests
@@ -10,7 +11,7 @@ public class BattleTests
     // played today (no new day when a test before has started the time server).
     static void Player(int level, bool forts = true)
     {
-        PlayerPrefs.SetInt("DayOfYear", DateTime.Now.AddHours(-4).DayOfYear);
+        PlayerPrefs.SetInt("DayOfYear", DateTime.UtcNow.AddHours(-4).DayOfYear);
         PlayerPrefs.SetInt("maxFortLv", level);
         for (int i = 10; i < 15 && forts; i++)
         {
@@ -38,13 +39,13 @@ public class BattleTests
     [Fact]
     public void BattleIsMatchedFoughtAndSettled()
     {
-        TestKit.Boot(() => Player(8));
+        TestKit.Boot(() => Player(12));
         EngineHost.Run(1);
         TestKit.Type("tap Canvas/Battle/battle", "wait 1", "tap Canvas/Battle/battlePop/battle/enterBattleBtn");
         Assert.True(Battle.Instance.match.activeSelf);
         TestKit.Type("wait 6");
         Assert.True(Battle.Instance.battling);
-        Assert.All(BattleFort.Instance.plantform, p => Assert.Equal(8, p.GetComponentInChildren<ShootBall3D>().fortLv));
+        Assert.All(BattleFort.Instance.plantform, p => Assert.Equal(12, p.GetComponentInChildren<ShootBall3D>().fortLv));
         Assert.Contains(BattleFort.Instance.ioPlantform, p => p.GetComponentInChildren<ShootBall3D>()?.shootSwitch == true);
 
         BattleSettle won = Fight(true);
@@ -122,7 +123,7 @@ public class BattleTests
         BattleRank rank = Commands.Find("Canvas/BattleRank").GetComponent<BattleRank>();
         Assert.Equal("1", rank.myRank.text);
         Assert.Equal("3000", rank.myIntegral.text);
-        Assert.Equal(rivals.Max().ToString(), rank.cellParent.GetChild(1).Find("integral").GetComponent<UnityEngine.UI.Text>().text);
+        Assert.Equal(rivals.Max().ToString(), rank.cellParent.GetChild(1).Find("integral").GetComponent<Text>().text);
         TestKit.Type("tap Canvas/BattleRank/closeBtn");
         Assert.False(rank.gameObject.activeSelf);
     }

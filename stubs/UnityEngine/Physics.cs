@@ -301,7 +301,8 @@ namespace UnityEngine
                         float pen = Penetration(e.shape, o.shape, out Vector3 normal);
                         if (pen <= 0f) continue;
                         Touch(e, o, current, started);
-                        if (!e.col.isTrigger && !o.col.isTrigger)
+                        // A lighter moving body (a ball) does not throw back a heavier one (a falling brick).
+                        if (!e.col.isTrigger && !o.col.isTrigger && (o.body == null || o.body.isKinematic || o.body.mass >= rb.mass))
                         {
                             t.position += normal * pen;
                             if (Vector3.Dot(rb.velocity, normal) < 0f) rb.velocity = Vector3.Reflect(rb.velocity, normal);
