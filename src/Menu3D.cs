@@ -86,6 +86,9 @@ public class Menu3D : MonoBehaviour
 
     public void CloseMenu()
     {
+        // The guides and popups call it to be sure the menu is shut: a closed menu has nothing to
+        // give back (popCount, time scale).
+        if (!menuShowing) return;
         // State is reset only in OnComplete, so a second OpenMenu during the close tween is still
         // rejected.
         menu.transform.DOScale(0, 0.3f).SetEase(Ease.InBack).SetUpdate(true).OnComplete(() =>

@@ -7,11 +7,9 @@ using Xunit;
 
 public class BattleTests
 {
-    // A player of this best level, with forts of it on slots 10-14 or none, who has already
-    // played today (no new day when a test before has started the time server).
+    // A player of this best level, with forts of it on slots 10-14 or none.
     static void Player(int level, bool forts = true)
     {
-        PlayerPrefs.SetInt("DayOfYear", DateTime.UtcNow.AddHours(-4).DayOfYear);
         PlayerPrefs.SetInt("maxFortLv", level);
         for (int i = 10; i < 15 && forts; i++)
         {

@@ -12,14 +12,12 @@ public class RewardsTests
     const string Gift = "Canvas/Diamond/starGiftBG/StarGift/";
     const string Wheel = "Canvas/TurnTable/turntableGO/";
 
-    // A player with level-3 forts unlocked and no fort placed (so no star brick pays meanwhile),
-    // on a day already begun (no new day if the time server runs).
+    // A player with level-3 forts unlocked and no fort placed (so no star brick pays meanwhile).
     static void Boot(Action prefs = null)
     {
         TestKit.Boot(() =>
         {
             PlayerPrefs.SetInt("maxFortLv", 3);
-            PlayerPrefs.SetInt("DayOfYear", DateTime.UtcNow.AddHours(-4).DayOfYear);
             prefs?.Invoke();
         });
         EngineHost.Run(1);
