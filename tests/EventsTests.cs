@@ -73,7 +73,8 @@ public class EventsTests
     }
 
     // Closing the popup of a new top level starts the next unlock step (battle from 6, challenge
-    // from 10, the wheel through the menu from 12); tapping its target ends it, no finger left.
+    // from 10, the wheel through the menu from 12), paused until its target is tapped, which ends
+    // it with no finger left.
     [Theory]
     [InlineData(5, "BattleGuide", "battleFinger", "Canvas/Gauntlet/gauntletBtn")]
     [InlineData(9, "ChallengeGuide", "ChallengeFinger", "Canvas/ChallengePop/btn")]
@@ -88,8 +89,9 @@ public class EventsTests
             PlayerPrefs.SetInt("ChallengeGuide", level > 9 ? 1 : 0);
             Storage(level, level);
         });
-        TestKit.Type("drag Plantform3D/Plantform0/Fort" + level + "(Clone) Plantform3D/Plantform1", "wait 3", "tap Canvas/MergePop(Clone)/backBtn", "wait 0.1");
+        TestKit.Type("drag Plantform3D/Plantform0/Fort" + level + "(Clone) Plantform3D/Plantform1", "wait 3", "tap Canvas/MergePop(Clone)/backBtn", "wait 0.5");
         Assert.Equal(finger, Fingers);
+        Assert.Equal(0, Time.timeScale);
 
         TestKit.Type(taps.Select(t => "tap " + t).ToArray());
         Assert.Equal("", Fingers);
@@ -125,7 +127,8 @@ public class EventsTests
         Assert.Equal(5, PlayerPrefs.GetInt("plantform11"));
     }
 
-    // A buy on full storage from level 8 starts the auto-merge step; once that is done, a full
+    // A buy on full storage from level 8 starts the auto-merge step (the game paused until it is
+    // done: no shut menu's closing resumes it); once that is done, a full
     // buy with a fort more than 8 levels down starts the trash step, where only that fort moves.
     [Fact]
     public void FullStorageLeadsToTheAutoMergeThenTheTrashStep()
@@ -137,8 +140,9 @@ public class EventsTests
             PlayerPrefs.SetInt("maxFortLv", 12);
             Storage(3, 4, 5, 6, 7, 8, 9, 10, 11, 12);
         });
-        TestKit.Type("tap ShootShop3D/buy", "wait 0.1");
+        TestKit.Type("tap ShootShop3D/buy", "wait 0.5");
         Assert.Equal("autoFinger", Fingers);
+        Assert.Equal(0, Time.timeScale);
         TestKit.Type("tap ShootShop3D/Automerge_3DBtn", "tap Canvas/AutoMergePop/autoMergePop/closeBtn", "wait 1");
         Assert.Equal(1, PlayerPrefs.GetInt("AutoGuide"));
 
