@@ -331,7 +331,8 @@ public class AutoMergePop : MonoBehaviour
         }
     }
 
-    private void MergeFort(Transform fort1, Transform fort2)
+    // merged runs once the new fort stands on fort1's slot (the player's drag hands on its guide there).
+    public void MergeFort(Transform fort1, Transform fort2, System.Action merged = null)
     {
         // fortLv works as the next level's index into forts, so level n merges into forts[n].
         int nextFortLevel = fort1.Find("RealTank").GetComponent<ShootBall3D>().fortLv;
@@ -369,6 +370,7 @@ public class AutoMergePop : MonoBehaviour
                     PlayerPrefs.SetInt("maxFortLv", nextFortLevel + 1);
                     Instantiate(PopManager.Instance.MergePop, GameObject.Find("Canvas").transform);
                 }
+                if (merged != null) merged();
                 Destroy(fort1.gameObject);
                 Destroy(fort2.gameObject);
             });

@@ -1,4 +1,3 @@
-using DG.Tweening;
 using UnityEngine;
 
 /// <summary>
@@ -225,54 +224,23 @@ public class TankMerge3D : MonoBehaviour
     }
 
     /// <summary>
-    /// Merges into the next level on the target's slot, as AutoMergePop.MergeFort does.
+    /// Merges into the next level on the target's slot as the auto-merge does, then hands the merge
+    /// guide on to the drag guide.
     /// </summary>
     void MergeFort(Transform target)
     {
-        // fortLv works as the next level's index into forts.
-        int nextFortLevel = shootBall.fortLv;
-        int nextPlantIndex = target.GetComponent<TankMerge3D>().plantformIndex;
-        int fromIndex = plantformIndex;
-        Plantform3D.Instance.goState[nextPlantIndex] = 2;
-        Plantform3D.Instance.goState[fromIndex] = 2;
-        AudioManager.Instance.PlayAudio("mergeFortAudio");
-
-        Vector3 nextPos = target.position;
-        target.DOMove(nextPos - new Vector3(0.5f, 0, 0), 0.15f).OnComplete(() =>
+        AutoMergePop.Instance.MergeFort(target, transform, () =>
         {
-            target.DOMove(nextPos, 0.2f);
-        });
-        transform.DOMove(nextPos + new Vector3(0.5f, 0, 0), 0.15f).OnComplete(() =>
-        {
-            transform.DOMove(nextPos, 0.2f).OnComplete(() =>
+            // 合成引导完成，接着拖拽引导（新炮台已是 draggStart）
+            if (GuideManager.Instance.mergeGuiding)
             {
-                Plantform3D.Instance.goState[nextPlantIndex] = 0;
-                Plantform3D.Instance.goState[fromIndex] = 0;
-                Plantform3D.Instance.plantforms_go[fromIndex] = null;
-                Destroy(Instantiate(PSManager.Instance.LevelUp, nextPos + new Vector3(0, 0.2f, 0), Quaternion.Euler(-90, 0, 0)), 2);
-                FortGenerate3D.Instance.GenerateFort(nextPlantIndex, FortManager3D.Instance.forts[nextFortLevel].gameObject);
-                Plantform3D.Instance.SaveFort();
-                if ((nextFortLevel + 1) > PlayerPrefs.GetInt("maxFortLv", 1))
+                PlayerPrefs.SetInt("MergeGuide", 1);
+                GuideManager.Instance.StopMergeGuide();
+                if (PlayerPrefs.GetInt("DragGuide", 0) == 0)
                 {
-                    FaceBookGetLog.Instance.LogUnlockFort(nextFortLevel + 1);
-                    TTADManager.Instance.Update_Level(nextFortLevel + 1);
-                    AdjustManager.Instance.AdJustEvent_FortLevel(nextFortLevel + 1);
-                    PlayerPrefs.SetInt("maxFortLv", nextFortLevel + 1);
-                    Instantiate(PopManager.Instance.MergePop, GameObject.Find("Canvas").transform);
+                    GuideManager.Instance.DragGuide();
                 }
-                // 合成引导完成，接着拖拽引导（新炮台已是 draggStart）
-                if (GuideManager.Instance.mergeGuiding)
-                {
-                    PlayerPrefs.SetInt("MergeGuide", 1);
-                    GuideManager.Instance.StopMergeGuide();
-                    if (PlayerPrefs.GetInt("DragGuide", 0) == 0)
-                    {
-                        GuideManager.Instance.DragGuide();
-                    }
-                }
-                Destroy(target.gameObject);
-                Destroy(gameObject);
-            });
+            }
         });
     }
 }
