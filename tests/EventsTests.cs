@@ -227,18 +227,31 @@ public class EventsTests
         Assert.Equal(flag == 1, GuoQing.Instance.guoqing.activeSelf);
     }
 
+    // Answers every request (the daily reset's and the leaderboard's) until the listener stops.
     static void Answer(TcpListener listener, long ms)
     {
-        using (TcpClient client = listener.AcceptTcpClient())
+        while (true)
         {
-            NetworkStream stream = client.GetStream();
-            StreamReader reader = new StreamReader(stream);
-            while (!string.IsNullOrEmpty(reader.ReadLine()))
+            TcpClient client;
+            try
             {
+                client = listener.AcceptTcpClient();
             }
-            string body = "0=" + ms;
-            byte[] bytes = Encoding.ASCII.GetBytes("HTTP/1.1 200 OK\r\nContent-Length: " + body.Length + "\r\nConnection: close\r\n\r\n" + body);
-            stream.Write(bytes, 0, bytes.Length);
+            catch (SocketException)
+            {
+                return;
+            }
+            using (client)
+            {
+                NetworkStream stream = client.GetStream();
+                StreamReader reader = new StreamReader(stream);
+                while (!string.IsNullOrEmpty(reader.ReadLine()))
+                {
+                }
+                string body = "0=" + ms;
+                byte[] bytes = Encoding.ASCII.GetBytes("HTTP/1.1 200 OK\r\nContent-Length: " + body.Length + "\r\nConnection: close\r\n\r\n" + body);
+                stream.Write(bytes, 0, bytes.Length);
+            }
         }
     }
 
