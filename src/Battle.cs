@@ -182,8 +182,8 @@ public class Battle : MonoBehaviour
         ioIntegral.text = (_integral + UnityEngine.Random.Range(-100, 100)).ToString();
 
         // Rival fort level follows the score. Example: 200 gives level 10, 450 gives 15. Below 200
-        // the index can go out of range.
-        int _lv = (_integral - 200) / 50 + 10;
+        // it counts as 200, as BattleFort.GenerateIoFort fields the rival.
+        int _lv = (Mathf.Max(_integral, 200) - 200) / 50 + 10;
 
         ShootBall3D s = FortManager3D.Instance.forts[_lv - 1].Find("RealTank").GetComponent<ShootBall3D>();
         // Damage per second: attack divided by shoot interval. Example: rate 0.5 and attack 10
@@ -220,7 +220,8 @@ public class Battle : MonoBehaviour
         int _integral = PlayerPrefs.GetInt("PlayerIntegral", 200);
         ioIntegral.text = (_integral + UnityEngine.Random.Range(-100, 100)).ToString();
 
-        int _lv = (_integral - 200) / 50 + 10;
+        // Below 200 the score counts as 200, as BattleFort.GenerateIoFort fields the rival.
+        int _lv = (Mathf.Max(_integral, 200) - 200) / 50 + 10;
 
         ShootBall3D s = FortManager3D.Instance.forts[_lv - 1].Find("RealTank").GetComponent<ShootBall3D>();
         float num = 1 / s.shootRate  * s.shootAtack;

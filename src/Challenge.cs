@@ -128,8 +128,12 @@ public class Challenge : MonoBehaviour
         }
 
         // If the unlocked level is ahead of maxFortLv, the current cell stays locked; otherwise it
-        // becomes playable with a looping turntable rotation. Once all 50 are passed curLv reaches
-        // 50 and would index past the arrays.
+        // becomes playable with a looping turntable rotation. Once all 50 are passed there is no
+        // current cell.
+        if (curLv >= _max)
+        {
+            return;
+        }
         if (curLv>fortLv)
         {
             normals[curLv].SetActive(false);

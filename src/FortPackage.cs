@@ -30,6 +30,7 @@ public class FortPackage : MonoBehaviour
         Destroy(gameObject);
         // fortIndex is 1-based; 0 would index out of range.
         FortGenerate3D.Instance.GenerateFort(index, FortManager3D.Instance.forts[fortIndex - 1].gameObject);
+        Plantform3D.Instance.SaveFort();
         var vfx = Instantiate(PSManager.Instance.PackageOpen, transform.position, Quaternion.Euler(-90, 0, 0));
         Destroy(vfx, 2);
         AudioManager.Instance.PlayAudio("package");

@@ -132,8 +132,9 @@ public class GuideManager : MonoBehaviour
         guideMask.SetActive(true);
         guideInstance.SetTarget(rectMerge);
         mergeFinger.SetActive(true);
-        mergeFinger.GetComponentInChildren<MergeFinger>().ReMove();
         mergeGuiding = true;
+        // Last: with no forts to point at, the finger ends the step at once.
+        mergeFinger.GetComponentInChildren<MergeFinger>().ReMove();
     }
     public void StopMergeGuide()
     {

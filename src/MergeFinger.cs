@@ -37,13 +37,13 @@ public class MergeFinger : MonoBehaviour
         while(true)
         {
             // A missing endpoint ends the guide: both merge and drag guides are marked done, a
-            // brick is spawned and the finger's parent is hidden.
+            // brick is spawned and the merge step is stopped.
             if(start == null || end == null)
             {
                 PlayerPrefs.SetInt("MergeGuide", 1);
                 PlayerPrefs.SetInt("DragGuide", 1);
                 BrickGenerate.Instance.GenerateNewBrick();
-                this.transform.parent.gameObject.SetActive(false);
+                GuideManager.Instance.StopMergeGuide();
                 yield break;
             }
             this.transform.position = start.position + new Vector3(0,3,3);

@@ -247,6 +247,8 @@ public class ShootShop3D : MonoBehaviour
         }
 
         Gold.Instance.UseGold(tempPrice * addition);
+        // The button goes on with its own level's next price, not the offered fort's.
+        UpdateBuyBtn();
     }
     public void OnShopBtn()
     {

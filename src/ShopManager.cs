@@ -687,7 +687,8 @@ public class ShopManager : MonoBehaviour {
     //随机免费炮台
    public void FreeBuyTime()
     {
-        StartCoroutine("FreeBuyTimeIe");
+        // Runs on the scene's first object, which stays active while this shop panel is hidden.
+        InstanceCreator.Instance.StartCoroutine(FreeBuyTimeIe());
     }
 
     IEnumerator FreeBuyTimeIe()

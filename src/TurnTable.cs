@@ -90,6 +90,9 @@ public class TurnTable : MonoBehaviour {
         }
 
         CheckButton();
+        // The price may have been reset by a new day since Start.
+        starPrice = PlayerPrefs.GetInt("TurntablePrice", 5);
+        starText.text = starPrice.ToString();
         turntableGO.SetActive(true);
         turntable.DOScale(0.0f, 0.3f).SetUpdate(true).From().SetEase(Ease.OutBack);
         fg.localRotation = Quaternion.Euler(0, 0, 0);

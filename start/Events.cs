@@ -104,8 +104,10 @@ public static partial class Scenes
     }
 
     /// <summary>
-    /// A column straight ahead: the forts re-aim at the nearest brick as each one breaks (the
-    /// broken one still among them that frame), so the next one stays in their line of fire.
+    /// Rows straight ahead, each one brick from wall to wall: whichever way the screen clear left
+    /// the forts, their balls meet the first row; they re-aim at the nearest brick as each one
+    /// breaks (the broken one still among them that frame), and the next row lies across that
+    /// line.
     /// </summary>
     static GameObject Wave(string name)
     {
@@ -120,7 +122,7 @@ public static partial class Scenes
             GameObject brick = Obj("brick" + i, wave.transform, typeof(BoxCollider), typeof(Rigidbody), typeof(MeshRenderer), typeof(BrickGuoQing));
             brick.tag = "Brick";
             brick.transform.localPosition = new Vector3(0, SlotY, -3.75f * i);
-            brick.transform.localScale = Vector3.one * 3.2f;
+            brick.transform.localScale = new Vector3(33, 3.2f, 3.2f);
             brick.GetComponent<Rigidbody>().isKinematic = true;
             brick.GetComponent<Rigidbody>().useGravity = false;
             Obj("healthText", brick.transform, typeof(TextMesh)).transform.localPosition = new Vector3(0, 0.6f, 0);

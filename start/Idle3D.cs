@@ -153,6 +153,8 @@ public static partial class Scenes
         Diamond diamond = Add<Diamond>("Diamond", canvas);
         diamond.transform.localPosition = new Vector3(200, 600, 0);
         diamond.diamond = Add<Text>("diamond", diamond.transform);
+        // The star count shown over the popups
+        diamond.diamond2 = shop.GetComponent<ShopManager>().commonStar.transform.Find("star").GetComponent<Text>();
         diamond.starGiftBG = Add<Image>("starGiftBG", diamond.transform);
         diamond.starGiftBG.gameObject.SetActive(false);
         StarGift starGift = Add<StarGift>("StarGift", diamond.starGiftBG.transform);

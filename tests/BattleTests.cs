@@ -146,6 +146,23 @@ public class BattleTests
         }
     }
 
+    // Below a score of 200 the rival shown is the one fielded: a lead of level 10.
+    [Fact]
+    public void RivalBelowTwoHundredIsShownAsFielded()
+    {
+        TestKit.Boot(() =>
+        {
+            Player(12);
+            PlayerPrefs.SetInt("PlayerIntegral", -300);
+        });
+        EngineHost.Run(1);
+        TestKit.Type("tap Canvas/Battle/battle", "wait 1", "tap Canvas/Battle/battlePop/battle/enterBattleBtn", "wait 6");
+
+        Assert.True(Battle.Instance.battling);
+        ShootBall3D lead = FortManager3D.Instance.forts[9].Find("RealTank").GetComponent<ShootBall3D>();
+        Assert.Equal(Conversion.StringUnit(1 / lead.shootRate * lead.shootAtack), Battle.Instance.ioPower.text);
+    }
+
     // The result pays its stars while today's battle stars stay within 50, and its score always.
     [Fact]
     public void SettlePaysStarsUnderTheDailyCap()

@@ -115,6 +115,19 @@ public class ChallengeTests
         }
     }
 
+    // Passing the last level shows all 50 passed, the bar full.
+    [Fact]
+    public void LastLevelPassedShowsAllFiftyPassed()
+    {
+        Enter(50, 50);
+        Play(true, 25);
+        TestKit.Type("tap Canvas/PassPop(Clone)/yes", "wait 1");
+
+        Assert.Equal(51, PlayerPrefs.GetInt("maxUnLockLv"));
+        Assert.True(Cell(50).Find("owner").gameObject.activeSelf);
+        Assert.Equal(1f, ChallengeSlider.Instance.fg.localScale.x);
+    }
+
     // Passed cells show their owner, the next one is open while the best fort reaches its level,
     // the rest are locked; a locked cell starts only for the cheat; a replay keeps the progress.
     [Fact]

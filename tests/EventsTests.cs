@@ -72,6 +72,24 @@ public class EventsTests
         Assert.Equal(new[] { 2, 1, 1 }, new[] { "BuyGuide", "MergeGuide", "DragGuide" }.Select(k => PlayerPrefs.GetInt(k)));
     }
 
+    // After a restart between the two first buys the merge step has no forts to point at: it ends
+    // at once, with no mask left and nothing blocked.
+    [Fact]
+    public void MergeStepWithoutItsFortsEndsAtOnce()
+    {
+        Boot(() =>
+        {
+            PlayerPrefs.SetInt("BuyGuide", 1);
+            Storage(1);
+        }, fresh: true);
+        TestKit.Type("tap ShootShop3D/buy", "wait 1");
+
+        Assert.Equal(1, PlayerPrefs.GetInt("MergeGuide"));
+        Assert.False(Guide.mergeGuiding || Guide.guideMask.activeSelf);
+        TestKit.Type("tap ShootShop3D/ShootShopShop_Button");
+        Assert.True(ShootShop3D.Instance.shop.activeSelf);
+    }
+
     // Closing the popup of a new top level starts the next unlock step (battle from 6, challenge
     // from 10, the wheel through the menu from 12), paused until its target is tapped, which ends
     // it with no finger left.
@@ -167,7 +185,7 @@ public class EventsTests
         Boot(() =>
         {
             PlayerPrefs.SetInt("guoqing", 1);
-            for (int i = 10; i < 15; i++)
+            foreach (int i in new[] { 10, 11, 13, 14 })
             {
                 PlayerPrefs.SetInt("plantform" + i, 5);
             }
@@ -176,6 +194,13 @@ public class EventsTests
         Until(() => guoQing.guoqing.activeSelf);
         int before = Stars;
         TestKit.Type("tap Canvas/GuoQing/guoqing");
+        // The forts, beside the middle, left facing straight ahead by the screen clear
+        foreach (int i in new[] { 10, 11, 13, 14 })
+        {
+            Transform fort = Plantform3D.Instance.plantforms_go[i];
+            fort.GetComponent<TankController>().StopAimNearestBrick();
+            fort.forward = Vector3.forward;
+        }
         Assert.Equal(8, UnityEngine.Object.FindObjectsOfType<BrickGuoQing>().Length);
         for (int i = 0; i < 600 && !guoQing.pop.activeSelf; i++)
         {

@@ -85,7 +85,8 @@ public class RewardsTests
         Assert.Equal(1, Time.timeScale);
     }
 
-    // Rule: the network time of a new day renews the daily counters and reopens the check-in.
+    // Rule: the network time of a new day renews the daily counters and reopens the check-in; the
+    // wheel opened after it shows the renewed upgrade price.
     [Fact]
     public void NewDayByNetworkTimeResetsTheDailyCounters()
     {
@@ -111,6 +112,10 @@ public class RewardsTests
         Assert.Equal(5, PlayerPrefs.GetInt("TurntablePrice"));
         Assert.Equal(1f, PlayerPrefs.GetFloat("UpgradeTurn"));
         Assert.Equal(3, PlayerPrefs.GetInt("RemainChallenge"));
+
+        TestKit.Type("tap Canvas/CheckIn/checkInPop/closeBtn", "tap Canvas/TurnTable/turntableBtn", "wait 0.5", "tap " + Wheel + "upgradeBtn");
+        Assert.Equal("5", TurnTable.Instance.starText.text);
+        Assert.True(TurnTable.Instance.starBtn.interactable);
     }
 
     // Job 9: the star counter's gift: a watched ad pays the tier's stars; closed again.
@@ -242,6 +247,17 @@ public class RewardsTests
         TestKit.Type("wait 1", "tap PackageManager/FortPackage_big(Clone)", "wait 0.5", "tap Canvas/popMask/bigPop/adBtn", "wait 3");
         Assert.False(PackageManager.Instance.popMask.activeSelf);
         Assert.Equal(8, Crates);
+    }
+
+    // A buy while a crate waits saves its slot as empty: the crate's fort is saved when it opens.
+    [Fact]
+    public void CrateFortIsSavedWhenItOpens()
+    {
+        Boot();
+        TestKit.Type("wait 20");
+        FortPackage crate = PackageManager.Instance.GetComponentInChildren<FortPackage>();
+        TestKit.Type("tap ShootShop3D/buy", "wait 9");
+        Assert.Equal(1, PlayerPrefs.GetInt("plantform" + crate.index));
     }
 
     // Job 13: the piggy bank's gold is paid out by an ad (AdMob path) and the bank empties.

@@ -53,11 +53,11 @@ public class ShopsTests
     }
 
     // The tenth counted buy's offer: by ad the fort two levels up, closed the normal one; either
-    // is counted under its own level and saved.
+    // is counted under its own level and saved; the button goes on with its own level's price.
     [Theory]
-    [InlineData("adBtn", 4, "buyTimes3")]
-    [InlineData("closeBtn", 2, "buyTimes1")]
-    public void LevelUpOfferGivesTwoLevelsUpByAdOrTheNormalFort(string button, int level, string counted)
+    [InlineData("adBtn", 4, "buyTimes3", "$1,500")]
+    [InlineData("closeBtn", 2, "buyTimes1", "$1,763")]
+    public void LevelUpOfferGivesTwoLevelsUpByAdOrTheNormalFort(string button, int level, string counted, string price)
     {
         Boot(("maxFortLv", 8), ("FortLevelUp", 10));
         PlayerPrefs.SetString("Gold", "50000");
@@ -68,6 +68,7 @@ public class ShopsTests
         Assert.Equal(1, PlayerPrefs.GetInt(counted, 0));
         Assert.Equal(0, PlayerPrefs.GetInt("FortLevelUp", -1));
         Assert.Equal(1, Time.timeScale);
+        Assert.Equal(price, ShootShop3D.Instance.transform.Find("buy/price").GetComponent<TextMesh>().text);
     }
 
     [Fact]
@@ -77,13 +78,14 @@ public class ShopsTests
         Boot(("maxFortLv", 8), ("star", 10), ("FreeBuyRandom", 1), ("FreeBuyRandomIndex", 6));
         PlayerPrefs.SetString("Gold", "2000");
         string rows = TestKit.Type("tap ShootShop3D/ShootShopShop_Button", "wait 0.5", "tap " + Rows + "Lv1/button", "wait 0.5",
-            "tap " + Rows + "Lv5/StarBtn", "tap " + Rows + "Lv6/StarBtn", "screen Canvas/Shop");
+            "tap " + Rows + "Lv5/StarBtn", "tap " + Rows + "Lv6/StarBtn", "screen Canvas/Shop", "screen Canvas/commonStar");
 
         Assert.Equal(1900, Gold);
         Assert.Equal(3, Stars);
         Assert.Equal(new[] { 1, 5, 6 }, new[] { Level(0), Level(1), Level(2) });
         Assert.Contains("Lv3/button [button] (off)", rows);
         Assert.Contains("Lv1/button/price: 107", rows);
+        Assert.Contains("commonStar/star: 3", rows);
 
         TestKit.Type("tap " + Rows + "Lv2/AdBtn", "wait 0.2");
         Assert.Equal(2, Level(3));
@@ -94,6 +96,21 @@ public class ShopsTests
         TestKit.Type("tap ShootShop3D/ShootShopShop_Button", "tap Canvas/Shop/otherBtnBg", "tap " + Cards + "atk1/button", "tap Canvas/Shop/backBtn");
         Assert.Equal(2, PlayerPrefs.GetInt("upLevel", 1));
         Assert.Equal(4000, Gold);
+    }
+
+    // The random ad row is offered 30 s after the start and 30 s after each ad-row buy, while the
+    // shop is closed.
+    [Fact]
+    public void RandomAdRowComesBackEveryThirtySeconds()
+    {
+        Boot(("maxFortLv", 8), ("FreeBuyRandomIndex", 6));
+        TestKit.Type("wait 30");
+        Assert.Equal(1, PlayerPrefs.GetInt("FreeBuyRandom", 0));
+
+        TestKit.Type("tap ShootShop3D/ShootShopShop_Button", "wait 0.5", "tap " + Rows + "Lv2/AdBtn", "wait 0.2");
+        Assert.Equal(0, PlayerPrefs.GetInt("FreeBuyRandom", 1));
+        TestKit.Type("wait 30.5");
+        Assert.Equal(1, PlayerPrefs.GetInt("FreeBuyRandom", 0));
     }
 
     [Fact]
