@@ -236,14 +236,10 @@ public class ShootShop3D : MonoBehaviour
         if (tempIndex + 2 == 0)
         {
             tempPrice = 100f * Mathf.Pow(1.07f, buyTimes);//生产前售价
-            transform.Find("buy").Find("price").GetComponent<TextMesh>().text = "$" + Conversion.StringUnit(tempPrice * 1.07f * addition);//生产后售价
-            curPrice = tempPrice * 1.07f * addition;
         }
         else
         {
             tempPrice = tempPrice * Mathf.Pow(1.175f, buyTimes);
-            transform.Find("buy").Find("price").GetComponent<TextMesh>().text = "$" + Conversion.StringUnit(tempPrice * 1.175f * addition);
-            curPrice = tempPrice * 1.175f * addition;
         }
 
         Gold.Instance.UseGold(tempPrice * addition);

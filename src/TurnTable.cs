@@ -51,12 +51,6 @@ public class TurnTable : MonoBehaviour {
         instance = this;
     }
 
-    void Start()
-    {
-        starPrice = PlayerPrefs.GetInt("TurntablePrice", 5);
-        starText.text = starPrice.ToString();
-    }
-
     public void OnBackBtn()
     {
         // Closing animates first and only restores timeScale and hides the prize highlights once
@@ -90,7 +84,7 @@ public class TurnTable : MonoBehaviour {
         }
 
         CheckButton();
-        // The price may have been reset by a new day since Start.
+        // Read on opening, as a new day may have reset it since the scene started.
         starPrice = PlayerPrefs.GetInt("TurntablePrice", 5);
         starText.text = starPrice.ToString();
         turntableGO.SetActive(true);
