@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Security.Cryptography;
+using System.Text.RegularExpressions;
 using DG.Tweening;
 using UnityEngine;
 using UnityEngine.Networking;
@@ -306,9 +307,10 @@ public class Battle : MonoBehaviour
         WWW req = new WWW("http://www.hko.gov.hk/cgi-bin/gts/time5a.pr?a=2");
         yield return req;
 
-        if (req.error == null)
+        // An answer counts only with ten digits after its first '=', as read below.
+        if (req.error == null && Regex.IsMatch(req.text, @"^[^=]*=\d{10}"))
         {
-            // MinOfYear holds whole minutes from the last successful sync; 0 means never synced.
+            // MinOfYear holds the minute up to which drift has been counted; 0 means never synced.
             int last = PlayerPrefs.GetInt("MinOfYear", 0);                    //秒数转化为时间
             // The first 10 digits after '=' are read as whole seconds and padded with seven zeros
             // to make 100 ns ticks.
@@ -318,7 +320,8 @@ public class Battle : MonoBehaviour
             // Drift is applied only if more than 10 minutes have passed since the last sync.
             if (((int)timeSpan.TotalMinutes) - last > 10)
             {
-                PlayerPrefs.SetInt("MinOfYear", (int)timeSpan.TotalMinutes);
+                // Minutes short of a whole 20-minute step stay to be counted at the next sync.
+                PlayerPrefs.SetInt("MinOfYear", last == 0 ? (int)timeSpan.TotalMinutes : last + ((int)timeSpan.TotalMinutes - last) / 20 * 20);
                 if (last == 0)
                 {
                     // First sync ever: ten drift steps seed the board.
@@ -345,7 +348,8 @@ public class Battle : MonoBehaviour
         }
         else
         {
-            // On a network error, retry every 5 seconds until a reply arrives.
+            // On a network error or an answer without the time, retry every 5 seconds until a reply
+            // arrives.
             yield return new WaitForSecondsRealtime(5);
             StartCoroutine(UpdateRank());
         }

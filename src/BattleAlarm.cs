@@ -45,8 +45,8 @@ public class BattleAlarm : MonoBehaviour
 
             alarm.DOColor(alarmColor, 0.5f).OnComplete(() => {
 
-                line.DOColor(hideAlarm, 0.5f);
-                alarm.DOColor(hideLine, 0.5f);
+                line.DOColor(hideLine, 0.5f);
+                alarm.DOColor(hideAlarm, 0.5f);
             });
 
             yield return new WaitForSeconds(1f);
@@ -65,8 +65,8 @@ public class BattleAlarm : MonoBehaviour
 
             ioAlarm.DOColor(alarmColor, 0.5f).OnComplete(() => {
 
-                ioLine.DOColor(hideAlarm, 0.5f);
-                ioAlarm.DOColor(hideLine, 0.5f);
+                ioLine.DOColor(hideLine, 0.5f);
+                ioAlarm.DOColor(hideAlarm, 0.5f);
             });
 
             yield return new WaitForSeconds(1f);
@@ -93,8 +93,8 @@ public class BattleAlarm : MonoBehaviour
     {
         isAlarm = false;
         StopCoroutine("AlarmIe");
-        line.DOColor(hideAlarm, 0.2f);
-        alarm.DOColor(hideLine, 0.2f);
+        line.DOColor(hideLine, 0.2f);
+        alarm.DOColor(hideAlarm, 0.2f);
     }
 
     /// <summary>
@@ -114,8 +114,8 @@ public class BattleAlarm : MonoBehaviour
     {
         ioIsAlarm = false;
         StopCoroutine("IOAlarmIe");
-        ioLine.DOColor(hideAlarm, 0.2f);
-        ioAlarm.DOColor(hideLine, 0.2f);
+        ioLine.DOColor(hideLine, 0.2f);
+        ioAlarm.DOColor(hideAlarm, 0.2f);
     }
 
 }

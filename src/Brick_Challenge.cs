@@ -34,18 +34,22 @@ public class Brick_Challenge : MonoBehaviour
         }
         else
         {
+            // Destroy is deferred to the end of the frame, so a removed brick's tag is cleared
+            // before the pass check; otherwise that check and later tag searches in the same frame
+            // would still count this brick.
+            if (transform.name.StartsWith("Brick_normal"))
+            {
+                gameObject.tag = "Untagged";
+            }
             BrickDestroied();
            
         }
 
         healthText.text = Conversion.StringUnitBrick(healthInt);
 
-        // Only bricks named "Brick_normal..." are removed at zero health. Destroy is deferred to
-        // the end of the frame, so the tag is cleared first; otherwise tag searches later in the
-        // same frame would still count this brick.
+        // Only bricks named "Brick_normal..." are removed at zero health.
         if (healthInt <= 0 && transform.name.StartsWith("Brick_normal"))
         {
-            gameObject.tag = "Untagged";
             Destroy(gameObject);           
         }
 

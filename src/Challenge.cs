@@ -146,8 +146,8 @@ public class Challenge : MonoBehaviour
             unlocks[curLv].SetActive(false);
             owners[curLv].SetActive(false);
 
-            // Adds a new infinite tween on every refresh, without killing earlier ones on the same
-            // transform.
+            // Earlier refreshes' rotation is killed first, so one infinite tween runs on the transform.
+            normals[curLv].transform.Find("tank").DOKill();
             normals[curLv].transform.Find("tank").DORotate(new Vector3(0,-50,0), 5,RotateMode.Fast)
                 .SetLoops(-1,LoopType.Yoyo).SetEase(Ease.Linear);
         }
@@ -216,7 +216,7 @@ public class Challenge : MonoBehaviour
         agress.shadowCastingMode = UnityEngine.Rendering.ShadowCastingMode.Off;
         agress.receiveShadows = false;
 
-        // The coroutine runs until ResetPlantform clears this flag.
+        // The coroutine runs until ResetPlantform or DelayResetPlantform clears this flag.
         aimLineState = true;
         StartCoroutine(AimLine(tank.transform.Find("generatePos"), agress));
     }
@@ -361,7 +361,7 @@ public class Challenge : MonoBehaviour
     }
 
     /// <summary>
-    /// Same as ResetPlantform, but waits a frame and leaves aimLineState untouched.
+    /// Same as ResetPlantform, but waits a frame.
     /// </summary>
     IEnumerator DelayResetPlantformIE()
     {
@@ -385,6 +385,9 @@ public class Challenge : MonoBehaviour
         ChallengeSlider.Instance.CheckPoint();
 
         #endregion
+
+        // Ends the AimLine loop on its next frame.
+        aimLineState = false;
     }
 
 

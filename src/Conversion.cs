@@ -184,8 +184,8 @@ public class Conversion : MonoBehaviour
         if (da != -1) la = la - 1;
         if (db != -1) lb = lb - 1;
         // The product has as many decimal places as both inputs together, so the point position is
-        // their sum.
-        da = da + db;
+        // their sum; an input without a point has none.
+        da = (da == -1 ? 0 : da) + (db == -1 ? 0 : db);
         int[] cc = new int[la + lb];
         for (int ii = la - 1; ii >= 0; ii--)
         {
@@ -198,7 +198,8 @@ public class Conversion : MonoBehaviour
             }
         }
         int p = 0;
-        while (cc[p] == 0) p++;
+        // Leading zeros are skipped up to the last digit before the point, which always stays.
+        while (p < la + lb - da - 1 && cc[p] == 0) p++;
         char[] dd = new char[la + lb + 2];
         int index = 0;
         int tag = 0;
@@ -218,8 +219,9 @@ public class Conversion : MonoBehaviour
             q++;
             index++;
         }
-        // The part after the point is dropped, so the result is truncated, not rounded.
-        return new string(dd).Split(new char[] { '.' })[0];
+        // The part after the point is dropped, so the result is truncated, not rounded. Only the
+        // tag characters written count; the rest of dd is unused.
+        return new string(dd, 0, tag).Split(new char[] { '.' })[0];
     }
 
     /// <summary>

@@ -116,9 +116,9 @@ un,Text,,￥,￥
         if (changedFont != font)
             return;
 
-        // The rebuild is deferred rather than done inside the callback; the atlas has just been
-        // repacked and new glyph rects are read after the short wait.
-        StartCoroutine(DRebuild());
+        // The rebuild is done inside the callback, with the glyph rects of the atlas just repacked,
+        // so no frame shows the old UVs; it also runs while this object is inactive.
+        RebuildMesh();
     }
 
     IEnumerator DRebuild()

@@ -45,7 +45,9 @@ public class DragFinger : MonoBehaviour {
                     end.position) * ratio - new Vector3((float)(Screen.width / 2), (float)(Screen.height / 2), 0) * ratio, 0.8f).OnComplete(() =>
                     {
                         // The screen point is computed again on completion, so the finger resets
-                        // to where the start object is now.
+                        // to where the start object is now; a start destroyed meanwhile is left to
+                        // the loop's check.
+                        if (start == null) return;
                         transform.localPosition = Camera.main.WorldToScreenPoint(
                                 start.position) * ratio - new Vector3((float)(Screen.width / 2), (float)(Screen.height / 2), 0) * ratio;
                     });
@@ -57,6 +59,7 @@ public class DragFinger : MonoBehaviour {
                 transform.DOLocalMove((Camera.main.WorldToScreenPoint(
                     end.position) - new Vector3((float)(Screen.width / 2), (float)(Screen.height / 2), 0)) * 1334 / (float)(Screen.height), 0.8f).OnComplete(() =>
                     {
+                        if (start == null) return;
                         transform.localPosition = (Camera.main.WorldToScreenPoint(
                                 start.position) - new Vector3((float)(Screen.width / 2), (float)(Screen.height / 2), 0)) * 1334 / (float)(Screen.height);
                     });

@@ -314,7 +314,7 @@ public class FlyDiamond : MonoBehaviour
         for (int i = 0; i < 10; i++)
         {
             Vector3 goldPo = GeneratePos.position + new Vector3(Random.Range(0.2f, 0.8f), 0, Random.Range(-0.4f, 0.4f));
-            GenerateFlyStarWithPos_Challenge(GeneratePos.position, Random.Range(-5f, 5f), StarPos);
+            GenerateFlyStarWithPos_Challenge(goldPo, Random.Range(-5f, 5f), StarPos);
         }
     }
 }

@@ -267,9 +267,9 @@ public class FortPurchase : MonoBehaviour
             PlayerPrefs.SetInt("FreeBuyRandom", 0);
             PlayerPrefs.SetInt("FreeBuyRandomIndex", 0);
             ShopManager.Instance.FreeBuyTime();
-
-            Time.timeScale = 1f;
         }
+        // The game paused for the video resumes whether or not it was watched.
+        Time.timeScale = 1f;
 
         // Unsubscribes whether or not a reward came, then asks for the next video so a later tap
         // finds one loaded.

@@ -36,6 +36,7 @@ public class GuoQing : MonoBehaviour
         {
             // Showing the panel clears any stars counted before it was shown.
             number = 0;
+            starNumber.text = "+0";
             guoqing.SetActive(true);
         }
         else

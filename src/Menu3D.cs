@@ -90,7 +90,9 @@ public class Menu3D : MonoBehaviour
         // give back (popCount, time scale).
         if (!menuShowing) return;
         // State is reset only in OnComplete, so a second OpenMenu during the close tween is still
-        // rejected.
+        // rejected. A second close in that time replaces the first close tween, so popCount is
+        // given back once.
+        menu.transform.DOKill();
         menu.transform.DOScale(0, 0.3f).SetEase(Ease.InBack).SetUpdate(true).OnComplete(() =>
         {
             Gold.Instance.popCount--;

@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Text.RegularExpressions;
 using UnityEngine;
 using UnityEngine.Networking;
 using UnityEngine.UI;
@@ -245,22 +246,24 @@ public class OfflineReward : MonoBehaviour
     {
         UnityWebRequest req = UnityWebRequest.Get("http://www.hko.gov.hk/cgi-bin/gts/time5a.pr?a=2");
         yield return req.SendWebRequest();
-        if (req.error == null)
+        // An answer counts only with ten digits after its first '=', as read below.
+        if (req.error == null && Regex.IsMatch(req.downloadHandler.text, @"^[^=]*=\d{10}"))
         {
             int oldDate = PlayerPrefs.GetInt("DayOfYear", 0);
-            // Keeps the first ten characters after the first '='. The text must contain an '=' or
-            // the index throws.
+            // Keeps the first ten characters after the first '='.
             string time = req.downloadHandler.text.Split('=')[1].Substring(0, 10);
+            req.Dispose();
 
-            DateTime sTime = TimeZoneInfo.ConvertTime(new DateTime(1970, 1, 1), TimeZoneInfo.Local);
+            DateTime sTime = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
             // Appending seven zeros turns the ten-digit seconds value into 100-nanosecond ticks.
             // For example, 1000000000 seconds becomes 10000000000000000 ticks.
             long lTime = long.Parse(time + "0000000");
             TimeSpan toNow = new TimeSpan(lTime);
 
-            // Takes the local midnight of 1 Jan 1970, adds the server's seconds and shifts back
-            // four hours, so the daily reset happens at 4 am rather than at midnight.
-            DateTime newDate = sTime.Add(toNow).AddHours(-4);
+            // Takes midnight UTC of 1 Jan 1970, adds the server's seconds, turns that into local
+            // time and shifts back four hours, so the daily reset happens at local 4 am rather than
+            // at midnight.
+            DateTime newDate = sTime.Add(toNow).ToLocalTime().AddHours(-4);
             // Only the day of the year is compared, so a gap of exactly one year on the same day
             // does not count as a new day.
             if (newDate.DayOfYear != oldDate)
@@ -294,8 +297,9 @@ public class OfflineReward : MonoBehaviour
         }
         else
         {
-            // On a network error it retries every 5 real seconds with no limit. Real time is used
-            // because timeScale may be 0 while the popup is open.
+            req.Dispose();
+            // On a network error or an answer without the time it retries every 5 real seconds with
+            // no limit. Real time is used because timeScale may be 0 while the popup is open.
             yield return new WaitForSecondsRealtime(5f);
             StartCoroutine(GetNetWorkTime());
         }

@@ -188,6 +188,8 @@ public class PiggyGold : MonoBehaviour
                 if (audioGO != null)
                 {
                     MarchingBytes.EasyObjectPool.instance.ReturnObjectToPool(audioGO);
+                    // Returned once: OnBackBtn's completion finds nothing left to return.
+                    audioGO = null;
                 }
             };
             TTADManager.Instance.CheckButton += delegate() {
@@ -248,7 +250,8 @@ public class PiggyGold : MonoBehaviour
         AudioManager.Instance.PlayAudio("getPiggyAudio");
         if (audioGO != null)
         {
-            Destroy(audioGO);
+            MarchingBytes.EasyObjectPool.instance.ReturnObjectToPool(audioGO);
+            audioGO = null;
         }
     }
 

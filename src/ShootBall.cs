@@ -60,8 +60,9 @@ public class ShootBall : MonoBehaviour
                     go.transform.rotation = transform.rotation;
                     if (shootDouble)
                     {
-                        // The second ball keeps the prefab's default atk, not the scaled value.
+                        // The second ball carries the same atk as the first.
                         GameObject go2 = Instantiate(ball, generagePos2.position, Quaternion.identity, ballParent);
+                        go2.GetComponent<BallAtk>().atk = go.GetComponent<BallAtk>().atk;
                         go2.transform.localScale *= 1.25f;
                         go2.GetComponent<Rigidbody2D>().AddForce(transform.up * shootSpeed);
                         go2.transform.rotation = transform.rotation;

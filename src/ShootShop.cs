@@ -159,9 +159,9 @@ public class ShootShop : MonoBehaviour
     }
 
     /// <summary>
-    /// Charges tempPrice, then turns it into the next displayed price. At index 0 the price is
-    /// rebased: 100 × 1.07^buyTime, shown × 1.07. With buyTime 3 that is 122.5, so the label shows
-    /// about 131 × addition.
+    /// Charges the price shown for this buy, then turns tempPrice into the next displayed price. At
+    /// index 0 the price is rebased: 100 × 1.07^buyTime, shown × 1.07. With buyTime 3 that is
+    /// 122.5, so the label shows about 131 × addition.
     /// </summary>
     private void GenerateFortNormal()
     {
@@ -171,7 +171,8 @@ public class ShootShop : MonoBehaviour
         PlayerPrefs.SetInt("buyTimes" + tempIndex, buyTime + 1);
         // downLevel is 1-based and indexes downAddition, a price multiplier.
         float addition = ShopManager.Instance.downAddition[PlayerPrefs.GetInt("downLevel", 1) - 1];
-        Gold.Instance.UseGold(tempPrice*addition);
+        // Charges the price shown for this buy (UpdateBuyBtn's), which grows with buyTime.
+        Gold.Instance.UseGold((tempIndex == 0 ? 100 * Mathf.Pow(1.07f, buyTime) : tempPrice * Mathf.Pow(1.175f, buyTime)) * addition);
 
         if (tempIndex == 0)
         {
@@ -214,6 +215,8 @@ public class ShootShop : MonoBehaviour
             transform.Find("buy").Find("price").GetComponent<Text>().text = Conversion.StringUnit((tempPrice * 1.175f)*addition);
             CheckBuyBtn((tempPrice * 1.175f) * addition);
         }
+        // The button goes on with its own tier's next price, not the offered unit's.
+        UpdateBuyBtn();
     }
 
     GameObject menuGO,levelModeGo;

@@ -441,8 +441,8 @@ public class ShopManager : MonoBehaviour {
     }
 
     /// <summary>
-    /// Same as AddFort, but it reuses the existing row. It turns the sprite back on because an
-    /// earlier type-5 pass may have hidden it.
+    /// Same as AddFort, but it reuses the existing row. It turns the sprite and the slider fills
+    /// back on because an earlier type-5 pass may have hidden them.
     /// </summary>
     private void UpdateFort(int type, int index)
     {
@@ -452,6 +452,8 @@ public class ShopManager : MonoBehaviour {
 
         spriteImageTemp[index].gameObject.SetActive(true);
         spriteImageTemp[index].sprite = fortSprite[index];
+        rateSlider[index].SetActive(true);
+        atkSlider[index].SetActive(true);
 
         fortNameTemp[index].text = fortName[index];
 
@@ -516,7 +518,7 @@ public class ShopManager : MonoBehaviour {
 
             starBtnGOS[index].SetActive(false);
             adBtnGOS[index].SetActive(false);
-            // The slider fills are only ever hidden here; no other path shows them again.
+            // The slider fills are hidden here until the row is reached.
             rateSlider[index].SetActive(false);
             atkSlider[index].SetActive(false);
             fortBackground[index].sprite = unlockFortBg;

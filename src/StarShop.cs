@@ -7,7 +7,7 @@ public class StarShop : MonoBehaviour
     void Start()
     {
         // Starts parked at y = 2436, off screen, until opened.
-        transform.localPosition = new Vector3(transform.position.x, 2436f, transform.position.z);
+        transform.localPosition = new Vector3(transform.localPosition.x, 2436f, transform.localPosition.z);
     }
 
     public void OnBackBtn()

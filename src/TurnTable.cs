@@ -526,7 +526,7 @@ public class TurnTable : MonoBehaviour {
                 {
                     ShootShop3D.Instance.StartSpeedUp();
                     //可叠加时间上限为60分钟，如果超过60分钟，那就设置为60分钟
-                    if (time > 60*60-300)
+                    if (time > 60*60-count)
                     {
                         Timer.Instance.StartCountDown(60 * 60);
                     }

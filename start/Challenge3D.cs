@@ -179,6 +179,11 @@ public static partial class Scenes
                 brick.GetComponent<Brick_Challenge>().brickShadow = Asset("BrickShadow");
                 Obj("health", brick.transform, typeof(TextMesh));
             }
+            // The level's ground behind the column, also tagged "Brick" (the pass check leaves room for it).
+            GameObject ground = Obj("ground", move.brick, typeof(Brick_Challenge));
+            ground.tag = "Brick";
+            ground.transform.position = new Vector3(0, 0, -4 * count);
+            Obj("health", ground.transform, typeof(TextMesh));
             // As on the main screen: the tank (aimed by TankController_Cha) turns its back to the
             // target, its gun faces it and shoots from generatePos, which faces back again.
             Transform tank = Obj("tank", level.transform, typeof(TankController_Cha)).transform;

@@ -76,7 +76,8 @@ public class ChallengeTests
         Assert.Equal(1, PlayerPrefs.GetInt("maxUnLockLv", 1));
 
         Play(true, 0);
-        Assert.Equal(3, GameObject.FindGameObjectsWithTag("Brick").Length);
+        // Three bricks and the level's ground
+        Assert.Equal(4, GameObject.FindGameObjectsWithTag("Brick").Length);
     }
 
     // Home after the 12th level: the main screen comes back with its forts and running timers,

@@ -118,7 +118,8 @@ public class EventsTests
     }
 
     // The bank step starts on the menu (third buy short of gold, from level 5): opening the menu
-    // hands over to the piggy bank's finger, and the forts can be dragged again afterwards.
+    // hands over to the piggy bank's finger (the bank then offers its free claim), and the forts
+    // can be dragged again afterwards.
     [Fact]
     public void BankStepGoesThroughTheMenuToThePiggyBank()
     {
@@ -137,9 +138,13 @@ public class EventsTests
         TestKit.Type("tap Canvas/menuBtn");
         Assert.Equal("bankFinger", Fingers);
         Assert.Equal(Guide.rectBank.position, Guide.guideMask.GetComponent<Guide>().hole.position);
-        TestKit.Type("tap Canvas/PiggyGold/piggyBtn", "tap Canvas/PiggyGold/piggyPop/backBtn", "tap Canvas/Menu3D/menu/closeBtn", "wait 1");
+        TestKit.Type("tap Canvas/PiggyGold/piggyBtn");
+        GameObject sound = UnityEngine.Object.FindObjectsOfType<AudioSource>().First(s => s.clip.name == "openPiggyAudio").gameObject;
+        TestKit.Type("tap Canvas/PiggyGold/piggyPop/freeBtn", "tap Canvas/Menu3D/menu/closeBtn", "wait 1");
         Assert.Equal("", Fingers);
         Assert.Equal(1, PlayerPrefs.GetInt("BankGuide"));
+        // The bank's opening sound goes back to the audio pool.
+        Assert.True(sound != null && !sound.activeSelf);
 
         TestKit.Type("drag Plantform3D/Plantform0/Fort5(Clone) Plantform3D/Plantform11", "wait 1");
         Assert.Equal(5, PlayerPrefs.GetInt("plantform11"));
@@ -216,19 +221,20 @@ public class EventsTests
         Assert.False(guoQing.pop.activeSelf || guoQing.guoqing.activeSelf);
     }
 
-    // The daily reset (network time, less 4 hours) sets the event flag from 1 to 7 October and
-    // clears it on any other new day.
+    // The daily reset (network time in local time, less 4 hours) sets the event flag from 1 to 7
+    // October and clears it on any other new day; answers without the time are asked again.
     [Theory]
-    [InlineData("2026-10-01T03:59:00Z", 0)]
-    [InlineData("2026-10-01T04:00:00Z", 1)]
-    [InlineData("2026-10-08T03:00:00Z", 1)]
-    [InlineData("2026-10-08T04:00:00Z", 0)]
-    [InlineData("2026-11-03T12:00:00Z", 0)]
-    public void EventFlagIsSetOnlyInTheFirstWeekOfOctober(string now, int flag)
+    [InlineData("2026-10-01T03:59:00", 0, 0)]
+    [InlineData("2026-10-01T04:00:00", 1, 0)]
+    [InlineData("2026-10-08T03:00:00", 1, 0)]
+    [InlineData("2026-10-08T04:00:00", 0, 0)]
+    [InlineData("2026-11-03T12:00:00", 0, 0)]
+    [InlineData("2026-10-02T12:00:00", 1, 2)]
+    public void EventFlagIsSetOnlyInTheFirstWeekOfOctober(string now, int flag, int garbled)
     {
         TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
         listener.Start();
-        Task.Run(() => Answer(listener, DateTimeOffset.Parse(now).ToUnixTimeMilliseconds()));
+        Task.Run(() => Answer(listener, DateTimeOffset.Parse(now).ToUnixTimeMilliseconds(), garbled));
         // This test's time server, through the tests' proxy (set up by TestKit), before the scene asks it
         Assert.NotEmpty(TestKit.Guides);
         WebProxy proxy = (WebProxy)HttpClient.DefaultProxy;
@@ -252,8 +258,9 @@ public class EventsTests
         Assert.Equal(flag == 1, GuoQing.Instance.guoqing.activeSelf);
     }
 
-    // Answers every request (the daily reset's and the leaderboard's) until the listener stops.
-    static void Answer(TcpListener listener, long ms)
+    // Answers every request (the daily reset's and the leaderboard's) until the listener stops,
+    // the first few with a busy page.
+    static void Answer(TcpListener listener, long ms, int garbled)
     {
         while (true)
         {
@@ -273,7 +280,7 @@ public class EventsTests
                 while (!string.IsNullOrEmpty(reader.ReadLine()))
                 {
                 }
-                string body = "0=" + ms;
+                string body = garbled-- > 0 ? "busy" : "0=" + ms;
                 byte[] bytes = Encoding.ASCII.GetBytes("HTTP/1.1 200 OK\r\nContent-Length: " + body.Length + "\r\nConnection: close\r\n\r\n" + body);
                 stream.Write(bytes, 0, bytes.Length);
             }

@@ -104,7 +104,7 @@ public class RewardsTests
         Until(() => CheckIn.Instance.checkInPop.activeSelf);
 
         Assert.True(CheckIn.Instance.checkInPop.activeSelf);
-        Assert.Equal(DateTime.UtcNow.AddHours(-4).DayOfYear, PlayerPrefs.GetInt("DayOfYear"));
+        Assert.Equal(DateTime.Now.AddHours(-4).DayOfYear, PlayerPrefs.GetInt("DayOfYear"));
         Assert.Equal(1, PlayerPrefs.GetInt("NewDay"));
         Assert.Equal(1, PlayerPrefs.GetInt("giftLevel"));
         Assert.Equal(0, PlayerPrefs.GetInt("adViewNumber"));

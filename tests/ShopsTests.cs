@@ -98,6 +98,19 @@ public class ShopsTests
         Assert.Equal(4000, Gold);
     }
 
+    // A row reached since the shop was last open shows its rate and attack bars.
+    [Fact]
+    public void ReachedRowShowsItsBars()
+    {
+        Boot(("maxFortLv", 8));
+        TestKit.Type("tap ShootShop3D/ShootShopShop_Button", "tap Canvas/Shop/backBtn");
+        PlayerPrefs.SetInt("maxFortLv", 9);
+        TestKit.Type("tap ShootShop3D/ShootShopShop_Button");
+
+        Assert.True(Commands.Find(Rows + "Lv9/rate/Fill Area").activeSelf);
+        Assert.True(Commands.Find(Rows + "Lv9/atk/Fill Area").activeSelf);
+    }
+
     // The random ad row is offered 30 s after the start and 30 s after each ad-row buy, while the
     // shop is closed.
     [Fact]
@@ -164,6 +177,7 @@ public class ShopsTests
         TestKit.Type("tap ShootShop3D/ShootShopShop_Button", "tap Canvas/StarGetNew", "wait 0.5");
         Transform starShop = GameObject.Find("StarShop").transform;
         Assert.Equal(0, starShop.localPosition.y);
+        Assert.Equal(0, starShop.localPosition.x);
         Assert.Equal(0, Time.timeScale);
         Assert.False(ShootShop3D.Instance.shop.activeSelf);
 

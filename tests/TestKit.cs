@@ -48,8 +48,8 @@ public static class TestKit
         Directory.CreateDirectory(Path.GetDirectoryName(path));
         EngineHost.PrefsPath = path;
         EngineHost.Reset();
-        // Today already counted (network time, reset at 4:00), so a running time server brings no new day.
-        PlayerPrefs.SetInt("DayOfYear", DateTime.UtcNow.AddHours(-4).DayOfYear);
+        // Today already counted (network time, reset at local 4:00), so a running time server brings no new day.
+        PlayerPrefs.SetInt("DayOfYear", DateTime.Now.AddHours(-4).DayOfYear);
         if (!fresh)
         {
             foreach (string guide in Guides)
